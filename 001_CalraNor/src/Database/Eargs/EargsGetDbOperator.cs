@@ -1,0 +1,9 @@
+using System;
+
+namespace CalraNor.Database.Eargs
+{
+    public class EargsGetDbOperator : EventArgs
+    {
+        public string OperatorName { get; set; }
+    }
+}

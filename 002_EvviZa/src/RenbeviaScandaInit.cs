@@ -1,13 +1,12 @@
 using CalraNor;
-using CalraNor.Bussiness;
 using CalraNor.Common;
 using CalraNor.Common.Log;
 using CalraNor.Common.Threads;
 using CalraNor.Common.Utils;
 using CalraNor.FrameServer;
-using CalraNor.Heper.Database;
+using CalraNor.Database;
 using CalraNor.JsonClient;
-using EvviZa.Common;
+using CalraNor.NetClient;
 using EvviZa.FrameDecoder.Manage;
 using EvviZa.Bussiness;
 using System;
@@ -68,8 +67,8 @@ namespace EvviZa
         {
             Logger.Instance.Init();
             DbManager.Instance.Init();
-            ServerTimeTickManager.Instance.Init();
-            JsonSocketFactory.Instance.Init();
+            TimeTickManager.Instance.Init();
+            NetClientManager.Instance.Init();
             LogManage.Instance.Init();
             DecoderManage.Instance.Init();
             TaskManager.Instance.Init();
@@ -105,7 +104,7 @@ namespace EvviZa
                 Logger.Instance.ReadConfiguration();
                 RenbeviaParams.Instance.ReadConfiguration();
                 DbManager.Instance.ReadConfguration();
-                ServerTimeTickManager.Instance.ReadConfiguration();
+                TimeTickManager.Instance.ReadConfiguration();
                 LogManage.Instance.ReadConfiguration();     
                 AddInitList("读取配置文件成功", true);
             }
@@ -124,11 +123,11 @@ namespace EvviZa
         }
         private void ShutDownServerInstance()
         {
-            ServerTimeTickManager.Instance.ShutDown();
+            TimeTickManager.Instance.ShutDown();
             TaskManager.Instance.ShutDown();
             LogManage.Instance.ShutDown();
             DbManager.Instance.ShutDown();
-            JsonSocketFactory.Instance.ShutDown();
+            NetClientManager.Instance.ShutDown();
             // Logger is stopped last, so the managers above can still log while they shut down.
             Logger.Instance.ShutDown();
         }

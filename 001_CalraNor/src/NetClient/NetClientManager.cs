@@ -51,7 +51,7 @@ namespace CalraNor.NetClient
 
         public IChannel ClientChannel { get; set; }
 
-        private IEventLoopGroup group = new MultithreadEventLoopGroup();
+        private IEventLoopGroup group = null;
 
         // ClientBootStrap
         private Bootstrap bootstrap = null;
@@ -313,7 +313,7 @@ namespace CalraNor.NetClient
             }
             catch (Exception e)
             {
-                string name = "NetServerManager.CreateClientAync";
+                string name = "NetClientManager.CreateClientAync";
                 string info = "Connect Error : " + e.Message;
                 Logger.LogError(name, info);
             }
@@ -351,7 +351,7 @@ namespace CalraNor.NetClient
             }
             catch (Exception e)
             {
-                string name = "NetServerManager.CommitResponseAsync";
+                string name = "NetClientManager.CommitResponseAsync";
                 string info = "Send Error : " + e.Message;
                 Logger.LogError(name, info);
             }

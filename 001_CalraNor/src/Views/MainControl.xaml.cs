@@ -3,6 +3,7 @@ using CalraNor.Views.Common;
 using CalraNor.Views.Frame;
 using CalraNor.Views.Menu;
 using CalraNor.Views.Menu.Eargs;
+using CalraNor.Views.Panels;
 using CalraNor.Views.Tables;
 using CalraNor.Views.Widgets;
 using System;
@@ -278,7 +279,7 @@ namespace CalraNor.Views
             w.Left = xy.X + control.GetWindow(control).Left;
             w.Top = xy.Y + control.GetWindow(control).Top + 50;
             
-            dialogStack.Push(w);
+            PushDialog(w);
             // ShowDialog blocks until the window closes. The window stays on dialogStack so that
             // CloseDialogByStack can close it.
             w.ShowDialog();
@@ -305,7 +306,7 @@ namespace CalraNor.Views
             w.Height = height;
             w.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
-            dialogStack.Push(w);
+            PushDialog(w);
             w.ShowDialog();
         }
 
@@ -335,8 +336,23 @@ namespace CalraNor.Views
             w.Height = height;
             w.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
-            dialogStack.Push(w);
+            PushDialog(w);
             return w;
+        }
+
+        /// <summary>
+        /// A dialog closed with its own button takes itself off the stack.
+        /// </summary>
+        private void PushDialog(WindowContainer w)
+        {
+            dialogStack.Push(w);
+            w.Closed += (s, e) =>
+            {
+                if (dialogStack.Count > 0 && dialogStack.Peek() == w)
+                {
+                    dialogStack.Pop();
+                }
+            };
         }
 
         /// <summary>
@@ -408,12 +424,14 @@ namespace CalraNor.Views
                     {
                         (parent as DockPanel).Children.Clear();
                     }
-                    // Table controls get arrow-key paging through this handler. The subscription
-                    // is added on every load of the control.
+                    // Table controls get arrow-key paging through this handler, subscribed once
+                    // however often the control is loaded.
+                    _control.KeyUp -= Control_KeyUp;
                     _control.KeyUp += Control_KeyUp;
                     PanelContainer.Children.Clear();
                     PanelContainer.Children.Add(_control); 
                     DpContentTitle.Text = controlContent;
+                    WindowRecord.Instance.Add(_control, controlName, controlContent);
                 }
             }
         }
@@ -491,6 +509,22 @@ namespace CalraNor.Views
         #endregion
 
         #region 菜单加载
+        private PanelShortcut shortcut = null;
+
+        /// <summary>
+        /// The shortcut row at the left of the tool bar, made on first use.
+        /// </summary>
+        public PanelShortcut GetShortcut()
+        {
+            if (shortcut == null)
+            {
+                shortcut = new PanelShortcut();
+                DockPanel.SetDock(shortcut, Dock.Left);
+                ToolsTop.MainToolBar.Children.Insert(0, shortcut);
+            }
+            return shortcut;
+        }
+
         public PanelMenuBar MenuPanel
         {
             get

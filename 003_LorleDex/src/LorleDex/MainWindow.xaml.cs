@@ -1,7 +1,7 @@
 using CalraNor.Views.Common;
 using CalraNor.Views;
-using CalraNor.Views.Contents;
 using CalraNor.Views.Menu;
+using EvviZa.Views.Common;
 using LorleDex;
 using LorleDex.Views;
 using System;
@@ -47,6 +47,9 @@ namespace LorleDex
 				// Runs after the menu manager and window are attached, because the menu is built
 				// from both.
 				main.DoInitMenu();
+				main.SetHomePage(LorleDex.Views.Contents.ControlCenter.PANEL_NAME);
+				// The shortcut row (Home, Back, Forward) needs the main control's tool bar.
+				ShortcutManage shortcutManage = ShortcutManage.Instance;
 
 				//加载默认界面
 				UserControl w = WindowManager.Instance.GetControlByName("ControlCenter");

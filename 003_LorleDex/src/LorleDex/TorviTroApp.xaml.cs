@@ -1,5 +1,6 @@
 using CalraNor.Common.Log;
 using CalraNor.Views.Widgets;
+using EvviZa;
 using LorleDex;
 using System;
 using System.Windows;
@@ -21,11 +22,11 @@ namespace LorleDex
 				// Startup fires before the StartupUri window is created, so system initialisation
 				// runs before the MainWindow constructor.
 				app.Startup += (s, e) => {
-					RenbeviaSorterInit.Instance.Init();
+					RenbeviaScandaInit.Instance.Init();
 				};
 				
 				app.Exit += (s, e) => {
-					RenbeviaSorterInit.Instance.ShutDown();
+					RenbeviaScandaInit.Instance.ShutDown();
 				};
 				app.Run();
 			}

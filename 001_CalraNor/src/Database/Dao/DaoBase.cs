@@ -88,6 +88,7 @@ namespace CalraNor.Database.Dao
             daoParams.group = group;
             daoParams.having = having;
             daoParams.isOrderDesc = isOrderDesc;
+            daoParams.orderColumns = GetOrderColumn();
             daoParams.fields = DbDefines.ALL_FIELD;
             return DaoDBHelper.GetLimitData(daoParams);
         }
@@ -254,6 +255,8 @@ namespace CalraNor.Database.Dao
         public virtual int IsDataExist(Dictionary<string, ParamBean> maps)
         {
             var param = new DaoParams();
+            param.tableName = GetTableName();
+            param.maps = maps;
             return DaoDBHelper.GetCount(param);
         }
 

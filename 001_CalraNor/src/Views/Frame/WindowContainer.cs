@@ -15,6 +15,7 @@ namespace CalraNor.Views.Frame
         public WindowContainer()
         {
             InitializeComponent();
+            TitleBar.Cloase.Click += Close_Click;
         }
         /// <summary>
         /// 关闭主界面

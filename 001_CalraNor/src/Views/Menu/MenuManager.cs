@@ -5,11 +5,9 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CalraNor.Common;
-using CalraNor.Common.Language;
 using CalraNor.Common.Log;
 using CalraNor.Common.Utils;
 using CalraNor.Database.Bean;
-using CalraNor.Model;
 using CalraNor.Views.Common;
 using CalraNor.Views.Menu.Eargs;
 using CalraNor.Views.Tables;
@@ -105,6 +103,15 @@ namespace CalraNor.Views.Menu
         }
         #endregion
 
+        /// <summary>
+        /// A top-level group with its expander in the left list, made as the root groups in
+        /// InitDefaultRootMenuAfter are.
+        /// </summary>
+        public MenuItem CreateItem(String name, String header)
+        {
+            return CreateItem(name, header, null, null, false, false, true);
+        }
+
         public MenuItem CreateItem(String name,String header, String iconPath, MenuItem parent, Boolean isClick, Boolean isControlItem = false, Boolean isAddExpander = false)
         {
             return DoCreateItem(name, header, iconPath, parent, isClick, isControlItem, isAddExpander);
@@ -114,7 +121,7 @@ namespace CalraNor.Views.Menu
         /// The table's control is registered under its panel name. The UserControl overload below
         /// registers under name, which has no MENU prefix.
         /// </summary>
-        public MenuItem CreateItem(TableBase table, String name, String header, String iconPath, MenuItem parent, Boolean isClick, Boolean isControlItem = false, Boolean isAddExpander = false)
+        public MenuItem CreateItem(TableBase table, String name, String header, String iconPath, MenuItem parent, Boolean isClick, Boolean isControlItem = true, Boolean isAddExpander = true)
         {
             if (table != null)
             {
@@ -126,7 +133,7 @@ namespace CalraNor.Views.Menu
             return item;
         }
 
-        public MenuItem CreateItem(UserControl control, String name, String header, String iconPath, MenuItem parent, Boolean isClick, Boolean isControlItem = false, Boolean isAddExpander = false)
+        public MenuItem CreateItem(UserControl control, String name, String header, String iconPath, MenuItem parent, Boolean isClick, Boolean isControlItem = true, Boolean isAddExpander = true)
         {
             if (control != null)
             {

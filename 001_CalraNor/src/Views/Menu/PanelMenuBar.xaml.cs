@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using CalraNor.Common.Log;
-using CalraNor.Devices.Base;
 
 namespace CalraNor.Views.Menu
 {

@@ -160,7 +160,7 @@ namespace CalraNor.Views.Tables
         /// <param name="name"></param>
         /// <param name="list"></param>
         /// <returns></returns>
-        private PanelCombox CreateListbox(string name, Dictionary<string, Common.PairInfo> list)
+        private PanelCombox CreateListbox(string name, Dictionary<string, CalraNor.Common.PairInfo> list)
         {
             PanelCombox combo = new PanelCombox();
             combo.Name = name;

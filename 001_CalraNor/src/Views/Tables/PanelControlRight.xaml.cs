@@ -173,8 +173,8 @@ namespace CalraNor.Views.Tables {
         public void RefreshCombox(string key){
             // A null key refreshes every registered group; a key with no match does nothing.
             if (Util.IsNull(key)){
-                foreach (PanelSettingGroup group in comboxs.Values) {
-                    group.Refresh();
+                foreach (PanelSettingGroup item in comboxs.Values) {
+                    item.Refresh();
                 }
                 return;
             }

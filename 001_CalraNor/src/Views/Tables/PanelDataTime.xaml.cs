@@ -23,12 +23,12 @@ namespace CalraNor.Views.Tables {
                 ComboBoxMinute.Items.Add(TimeUtil.doGetTimeForTwo("" + i));
             }
 
-            // Only one second item is added, so every second value other than 0 is outside the
-            // list.
-            for (int i = 0; i < 1; i++) {
+            // Second items are 0 to 59, so index equals second.
+            for (int i = 0; i < 60; i++) {
                 ComboBoxSecond.Items.Add(TimeUtil.doGetTimeForTwo("" + i));
             }
 
+            PickerDateTime.SelectedDate = DateTime.Today;
             ComboBoxHour.SelectedIndex = 0;
             ComboBoxMinute.SelectedIndex = 0;
             ComboBoxSecond.SelectedIndex = 0;
@@ -40,16 +40,15 @@ namespace CalraNor.Views.Tables {
         ///<param name="second">秒</param>
         ///</summary>
         public void SetTime(int hour, int minute, int second){
-            // Values are used as list indexes directly, so they must lie in each list's range; for
-            // seconds only 0 is in range.
+            // Values are used as list indexes directly, so they must lie in each list's range.
             ComboBoxHour.SelectedIndex = hour;
             ComboBoxMinute.SelectedIndex = minute;
             ComboBoxSecond.SelectedIndex = second;
         }
 
-        public void SetDate(int year, int mouth, int day){
+        public void SetDate(int year = 0, int mouth = 0, int day = 0){
             // The values are offsets added to the current date, not an absolute date; for example
-            // (0, 1, -1) moves 1 Jan to 31 Jan. This throws when no date is selected.
+            // (0, 1, -1) moves 1 Jan to 31 Jan. The picker starts at today.
             PickerDateTime.SelectedDate = PickerDateTime.SelectedDate.Value.AddYears(year).AddMonths(mouth).AddDays(day);
         }
 

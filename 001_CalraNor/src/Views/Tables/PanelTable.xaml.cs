@@ -45,7 +45,7 @@ namespace CalraNor.Views.Tables {
             actions.Add("A107", "导出");
         }
 
-        public void Init(string name, TableBase table, DaoBase dao, Dictionary<string, TableParams> fields, int pageSize, int toolTopStyle, int toolButtomStyle, bool openKeywordSearch, bool loadDefaultCondition){
+        public void Init(string name, TableBase table, DaoBase dao, Dictionary<string, TableParams> fields, int pageSize, int toolTopStyle = 0, int toolButtomStyle = 0, bool openKeywordSearch = false, bool loadDefaultCondition = false){
             this.name = name;
             this.table = table;
             // The manager is created before any call that uses it; InitTools reads
@@ -68,7 +68,7 @@ namespace CalraNor.Views.Tables {
         /// <summary>
         /// 创建图表及切换按钮
         /// </summary>
-        public void CreateChart(SeriesChartType type, ChartUtil.ChartDataType dataType, int yInterval, int digit, string[] filter){
+        public void CreateChart(SeriesChartType type, ChartUtil.ChartDataType dataType, int yInterval, int digit = 0, string[] filter = null){
             CreateButtonRight("BtnControlChart", "查看图表统计", BtnOpenChart_Click);
             InitChart(type, dataType, yInterval, digit, filter);
         }

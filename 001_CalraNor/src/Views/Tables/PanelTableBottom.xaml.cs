@@ -1,5 +1,4 @@
 using CalraNor.Common.Log;
-using CalraNor.Utilities;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -74,7 +73,7 @@ namespace CalraNor.Views.Tables
             manager.DoFirstPage();
         }
 
-        // 尾页按键
+        // 前一页按键
         private void BtnLastPage_Click(object sender, RoutedEventArgs e)
         {
             manager.DoLastPage();
@@ -86,7 +85,7 @@ namespace CalraNor.Views.Tables
             manager.DoNextPage();
         }
 
-        // 前一页按键
+        // 尾页按键
         private void BtnFinalPage_Click(object sender, RoutedEventArgs e)
         {
             manager.DoFinalPage();

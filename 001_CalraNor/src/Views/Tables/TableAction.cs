@@ -1,4 +1,3 @@
-using CalraNor.Common.Manages;
 using CalraNor.Views.Widgets;
 using System.Windows;
 using System.Windows.Controls;

@@ -184,18 +184,15 @@ namespace CalraNor.Views.Tables
         private void DoRefresh(String value)
         {
             CurrentCount();
-            if (pagedata != null)
+            if (pagedata != null && pagedata.QueryDataTable != null)
             {
-                if (pagedata.QueryDataTable != null)
-                {
-                    tableControl.GetDataGrid().ItemsSource = pagedata.QueryDataTable.DefaultView;
-                    (tableControl.GetDataGrid().ItemsSource as DataView).Table.RowChanged += new DataRowChangeEventHandler(DataRowChangedHandler);
-                    tableControl.SetMessage("更新数据成功: 耗时" + value + "s", MessageLevel.LEVEL_NORMAL);
-                    LoadChartData();
-                    // The order matters here. The grid source is set first, then the chart is
-                    // rebuilt from the same pagedata, then the inner table is refreshed.
-                    tableControl.table.DoRefresh();
-                }
+                tableControl.GetDataGrid().ItemsSource = pagedata.QueryDataTable.DefaultView;
+                (tableControl.GetDataGrid().ItemsSource as DataView).Table.RowChanged += new DataRowChangeEventHandler(DataRowChangedHandler);
+                tableControl.SetMessage("更新数据成功: 耗时" + value + "s", MessageLevel.LEVEL_NORMAL);
+                LoadChartData();
+                // The order matters here. The grid source is set first, then the chart is
+                // rebuilt from the same pagedata, then the inner table is refreshed.
+                tableControl.table.DoRefresh();
             }
             else
             {
@@ -273,15 +270,14 @@ namespace CalraNor.Views.Tables
 
         public void RefreshAll()
         {
-            // Refresh only queues the work. The fields cleared after it may be read by the worker
-            // either before or after they are reset.
+            // Everything is cleared before Refresh queues the work that reads it.
             currentPage = 1;
             maps = null;
             dataCount = 0;
-            Refresh();
-            CurrentCount();
             group = null; having = null;
             keyword = null;
+            Refresh();
+            CurrentCount();
         }
 
         public void LoadDateCondition()

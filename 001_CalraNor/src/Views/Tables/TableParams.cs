@@ -30,7 +30,7 @@ namespace CalraNor.Views.Tables {
         /// <summary>
         /// beans becomes Values and may be null when the column has no fixed set of values.
         /// </summary>
-        public TableParams(string fieldName, string columnName, bool columnIsReadOnly, bool queryConditionVisibility, bool editConditionVisibility, bool columnVisibility, int columnLength, ColumnType columnType, Dictionary<string, PairInfo> beans = null){
+        public TableParams(string fieldName, string columnName, bool columnIsReadOnly, bool queryConditionVisibility, bool editConditionVisibility, bool columnVisibility, int columnLength = 1, ColumnType columnType = ColumnType.TYPE_STRING, Dictionary<string, PairInfo> beans = null){
             FieldName = fieldName;
             ColumnName = columnName;
             ColumnIsReadOnly = columnIsReadOnly;

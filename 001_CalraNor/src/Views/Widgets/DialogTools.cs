@@ -22,7 +22,9 @@ namespace CalraNor.Views.Widgets
 
         private delegate void DelDoValue(string key, object value);
         private DelDoValue delAction;
-        private static MainControl control;
+        // Kept as object so this class loads where the WPF assemblies are missing.
+        private static object mainControl;
+        private static MainControl control { get { return (MainControl)mainControl; } set { mainControl = value; } }
         public const string KEY_PROMPT = "prompt";
 
         private static DialogTools instance = null;
@@ -189,6 +191,8 @@ namespace CalraNor.Views.Widgets
         /// <param name="message"></param>
         public static int ShowConfirmDialog(string message)
         {
+            // A window closed without a choice answers CANCEL, not an earlier dialog's answer.
+            flag = CANCEL;
             if (null == control)
                 control = RenbeviaParams.Instance.MainControl;
             if (control != null)
@@ -203,7 +207,7 @@ namespace CalraNor.Views.Widgets
                 window.ShowDialog();
             }
             // ShowDialog blocks until closed, so flag now holds what the clicked button stored: OK
-            // for confirm, CANCEL for close.
+            // for confirm, CANCEL for close or none.
             return flag;
         }
         /// <summary>

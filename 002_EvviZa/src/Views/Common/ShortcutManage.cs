@@ -1,6 +1,6 @@
 using CalraNor;
 using CalraNor.Common.Eargs;
-using CalraNor.Common.Timer.Event;
+using CalraNor.Views;
 using CalraNor.Views.Common;
 using CalraNor.Views.Panels;
 using System.Windows.Controls;
@@ -41,8 +41,8 @@ namespace EvviZa.Views.Common
         {
             InitImage();
            
-            // AppMainWindow must be set before the first access to Instance.
-            shortcut = RenbeviaParams.Instance.AppMainWindow.GetShortcut();
+            // MainControl must be set before the first access to Instance.
+            shortcut = RenbeviaParams.Instance.MainControl.GetShortcut();
             LoadItem();
         }
 
@@ -68,16 +68,15 @@ namespace EvviZa.Views.Common
       
         private void DpMain_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            MainControl mc = RenbeviaParams.Instance.AppMainWindow;
-            UserControl panel = mc
-                .GetWindowManage()
+            MainControl mc = RenbeviaParams.Instance.MainControl;
+            UserControl panel = WindowManager.Instance
                 .GetControlByName(RenbeviaParams.Instance.HomePage);
             // Home does nothing when HomePage is not a control known to the window manager.
             if(panel == null)
             {
                 return;
             }
-            mc.LoadNewPanelControlByPanel(panel,
+            mc.LoadNewControlInPanel(panel,
                     RenbeviaParams.Instance.HomePage, "主页", true, true);
         }
 

@@ -1,8 +1,5 @@
 using CalraNor;
-using CalraNor.Common.Enums;
 using CalraNor.Common.Utils;
-using CalraNor.Common.Utils.Fonts;
-using CalraNor.Common.Utils.Preview;
 using CalraNor.Heper;
 using EvviZa.Views.Panels.Controls;
 using EvviZa.Views.Panels.Controls.Items;

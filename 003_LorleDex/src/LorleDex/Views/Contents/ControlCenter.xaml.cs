@@ -6,12 +6,13 @@ using CalraNor.Common.Log;
 using CalraNor.JsonClient;
 using CalraNor.NetClient;
 using CalraNor.NetClient.Eargs;
-using CalraNor.Views.Panels.Controls.Shapes;
 using CalraNor.Views.Tables;
 using CalraNor.Views.Widgets;
 using EvviZa.Views.Panels.Controls.Items;
+using LorleDex.Views.TableControls.Basics;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -40,6 +41,19 @@ namespace LorleDex.Views.Contents
     /// </summary>
     public partial class ControlCenter : UserControl
     {
+        /// <summary>
+        /// The lines listed in the start-shift box, bound at ControlCenter.xaml.
+        /// </summary>
+        public class CategoryViewModel
+        {
+            public ObservableCollection<CategoryInfo> Categorys { get; private set; }
+
+            public CategoryViewModel()
+            {
+                Categorys = new ObservableCollection<CategoryInfo>();
+            }
+        }
+
         public const string PANEL_NAME = "ControlCenter";
         private const string pathGreen = "./Resources/green_32.png";
         private const string pathRed = "./Resources/red_32.png";
@@ -117,6 +131,10 @@ namespace LorleDex.Views.Contents
                     case "StartSortProcess":
                         JToken clientName = jsonObj["clientName"];
                         DialogTools.ShowPromptDialog("环线 "+ clientName + " 开班成功");
+                        break;
+                    case "RenewTrashSlot":
+                        // The dialog is WPF and this runs on the network thread.
+                        this.Dispatcher.BeginInvoke(new Action(TableTrashSlotsInfo.Instance.renewTrashSlotResult));
                         break;
                     default:
                         break;

@@ -1,6 +1,5 @@
 using CalraNor.Views.Charts;
 using CalraNor.Database.Dao;
-using CalraNor.Main;
 using CalraNor.Views.Tables;
 using TorviTro.Views.TableControls.ReportRorm.Dao;
 using System.Collections.Generic;

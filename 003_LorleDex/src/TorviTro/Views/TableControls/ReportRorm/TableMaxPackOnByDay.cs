@@ -5,10 +5,7 @@ using CalraNor.Database;
 using CalraNor.Database.Dao;
 using CalraNor.Views.Charts;
 using CalraNor.Views.Tables;
-using TorviTro.Entitys;
-using TorviTro.Common;
 using CalraNor.Common;
-using TorviTro.DatabaseDbServer.Dao;
 
 namespace TorviTro.Views.TableControls.ReportRorm
 {

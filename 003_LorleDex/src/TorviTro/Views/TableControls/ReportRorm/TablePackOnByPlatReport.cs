@@ -1,5 +1,4 @@
 using CalraNor.Database.Dao;
-using CalraNor.Main;
 using CalraNor.Views.Tables;
 using TorviTro.Views.TableControls.ReportRorm.Dao;
 using System.Collections.Generic;

@@ -80,7 +80,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
         public override PageDataBean GetPageData(int pageSize, int currentPage, int count, Dictionary<string, ParamBean> maps, string keywords, string[] ignoreKeys, string group = null, string having = null, bool isOrderDesc = false)
         {
-            string startTime = "";
+            string startTime = null;
             String endTime = null;
             string year_month = null;
             if (maps != null)
@@ -103,9 +103,13 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
             }
 
+            // With no period, the range is today, as in GetCountByCondition.
             if (startTime == null || endTime == null)
             {
                 year_month = DateTime.Now.ToString("yyyy-MM");
+                var OneDay = DateTime.Now.ToString("yyyy-MM-dd");
+                startTime = OneDay + " 00:00:00";
+                endTime = OneDay + " 23:59:59";
             }
 
             // LEFT(recordDate, 13) keeps "yyyy-MM-dd HH", so the inner query counts records per

@@ -63,7 +63,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         public override PageDataBean GetPageData(int pageSize, int currentPage, int count, Dictionary<string, ParamBean> maps, string keywords, string[] ignoreKeys, string group = null, string having = null, bool isOrderDesc = false)
         {
 
-            string beginDateTime = "";
+            string beginDateTime = null;
             string endDateTime = null;
             string limitMonth = null;
 
@@ -84,9 +84,13 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             }
 
 
+            // With no period, the range is today, as in GetCountByCondition.
             if(beginDateTime == null || endDateTime == null)
             {
                 limitMonth = DateTime.Now.ToString("yyyy-MM");
+                string endDate = DateTime.Now.ToString("yyyy-MM-dd");
+                beginDateTime = endDate + " 00:00:00";
+                endDateTime = endDate + " 23:59:59";
             }
 
             // LEFT(recordDate, 10) keeps the yyyy-MM-dd part, giving one row per day. The aliases

@@ -184,7 +184,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         /// Returns the number of distinct tpkey buckets, not the number of records. It gives 0 when
         /// no table comes back.
         /// </summary>
-        public int GetCountByCondition(Dictionary<string, ParamBean> maps, String keyword, String condition, string[] ignoreKeys)
+        public override int GetCountByCondition(Dictionary<string, ParamBean> maps, String keyword, String condition, string[] ignoreKeys)
         {
             String fields = "";
             if (m_strInternal != "1440")

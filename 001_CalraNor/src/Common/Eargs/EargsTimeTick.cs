@@ -1,0 +1,11 @@
+using System;
+
+namespace CalraNor.Common.Eargs
+{
+    /// <summary>
+    /// Event data of one tick of TimeTickManager.
+    /// </summary>
+    public class EargsTimeTick : EventArgs
+    {
+    }
+}

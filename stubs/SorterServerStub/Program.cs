@@ -128,11 +128,14 @@ namespace SorterServerStub
                         {
                             sockets[i].Connect(address, port);
                         }
-                        catch (SocketException ex) when (ex.SocketErrorCode != SocketError.WouldBlock && ex.SocketErrorCode != SocketError.InProgress)
+                        catch (SocketException ex)
                         {
-                            // Failed at once (WouldBlock/InProgress is the normal start; Poll below waits for those).
-                            sockets[i].Close();
-                            sockets[i] = null;
+                            // WouldBlock/InProgress is the normal start of a non-blocking connect; Poll below waits for it.
+                            if (ex.SocketErrorCode != SocketError.WouldBlock && ex.SocketErrorCode != SocketError.InProgress)
+                            {
+                                sockets[i].Close();
+                                sockets[i] = null;
+                            }
                         }
                     }
                 }

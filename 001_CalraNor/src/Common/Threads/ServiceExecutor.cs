@@ -9,8 +9,8 @@ namespace CalraNor.Common.Threads
 {
     /// <summary>
     /// Runs each task on a background thread: PreparedTask, then ExecuteTask and
-    /// TaskExecutedWatch in turn until the task is cancelled, then CleanTask. Task names are
-    /// unique while a task runs.
+    /// TaskExecutedWatch in turn until the task is cancelled, then CleanTask. A name runs one
+    /// task at a time; a cancelled one gives its name up at once.
     /// </summary>
     public class ServiceExecutor
     {
@@ -23,11 +23,12 @@ namespace CalraNor.Common.Threads
         {
             lock (tasks)
             {
-                if (tasks.ContainsKey(task.GetTaskName()))
+                IServiceTask running = GetTaskByName(task.GetTaskName());
+                if (running != null && !running.IsTaskCancelled())
                 {
                     return -1;
                 }
-                tasks.Add(task.GetTaskName(), task);
+                tasks[task.GetTaskName()] = task;
             }
             Thread thread = new Thread(() => RunTask(task));
             thread.IsBackground = true;
@@ -76,7 +77,10 @@ namespace CalraNor.Common.Threads
             }
             lock (tasks)
             {
-                tasks.Remove(task.GetTaskName());
+                if (GetTaskByName(task.GetTaskName()) == task)
+                {
+                    tasks.Remove(task.GetTaskName());
+                }
             }
         }
     }

@@ -1,3 +1,4 @@
+using CalraNor.Common.Log;
 using CalraNor.Database;
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ namespace LorleDex.Tests
     {
         static TestDb()
         {
+            Logger.Instance.ReadConfiguration();
             DbManager.Instance.ReadConfguration();
             DbManager.Instance.Init();
         }

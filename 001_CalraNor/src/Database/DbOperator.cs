@@ -145,6 +145,7 @@ namespace CalraNor.Database
                                 trans.Commit();
                                 // new transaction
                                 trans = connection.BeginTransaction();
+                                command.Transaction = trans;
                             }
                         }
                     }

@@ -25,14 +25,14 @@ namespace CalraNor.Common.Excel
             {
                 return false;
             }
-            return ExcelExport(table, dialog.FileName, tableBase);
+            return WriteExcel(table, dialog.FileName, tableBase);
         }
 
         /// <summary>
         /// Writes a header row of the column names, then one row per data row, as .xls when the
         /// path ends so and .xlsx otherwise. TableBase.DoExport sees each row once it is filled.
         /// </summary>
-        public bool ExcelExport(DataTable table, string path, TableBase tableBase)
+        public bool WriteExcel(DataTable table, string path, TableBase tableBase)
         {
             try
             {

@@ -54,7 +54,7 @@ namespace CalraNor.Common.Excel
             // The work starts once the dialog shows, so the close below always finds it open.
             progressDialog.Loaded += (s, e) => ThreadPool.QueueUserWorkItem(state =>
             {
-                result = ExcelImport(dialog.FileName, tableBase, fields, dao, sheetName, tableName);
+                result = ReadExcel(dialog.FileName, tableBase, fields, dao, sheetName, tableName);
                 progressDialog.Dispatcher.Invoke(new Action(DialogTools.CloseCurrentDialog));
             });
             progress = progressDialog;
@@ -68,7 +68,7 @@ namespace CalraNor.Common.Excel
         /// column names, list values turned back into their keys, and the rows, once
         /// TableBase.DoImportChecked passes them, go to dao.BatchAddData.
         /// </summary>
-        public string ExcelImport(string path, TableBase tableBase, Dictionary<string, TableParams> fields, DaoBase dao, string sheetName, string tableName)
+        public string ReadExcel(string path, TableBase tableBase, Dictionary<string, TableParams> fields, DaoBase dao, string sheetName, string tableName)
         {
             try
             {

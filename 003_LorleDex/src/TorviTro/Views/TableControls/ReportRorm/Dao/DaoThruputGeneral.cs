@@ -107,6 +107,8 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             try
             {
                 DataTable dataDataTableBean = pageData.QueryDataTable;
+                // The loaded column is as wide as the SQL's text (10 for a day key); lift that cap.
+                dataDataTableBean.Columns[COLUMN_TPKEY_DATE].MaxLength = -1;
                 foreach (DataRow row in dataDataTableBean.Rows)
                 {
                     // The "as" cast gives null if the column is not a string.

@@ -1,5 +1,8 @@
 using CalraNor.Common;
+using CalraNor.Common.Eargs;
+using CalraNor.Common.Log;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
@@ -14,6 +17,40 @@ namespace LorleDex.Tests
     /// </summary>
     public class CommonTests
     {
+        [Fact]
+        public void LoggerFeedsEveryLineWithItsLevelToTheSystemLog()
+        {
+            List<string> lines = new List<string>();
+            EventHandler<EargsLog> handler = (s, e) => lines.Add(e.Level + " " + e.Message);
+            Logger.Instance.LogEvent += handler;
+            try
+            {
+                Logger.LogError("Db", "down");
+                Logger.LogInfo("Net", "up");
+                Logger.LogDebug(null, "sql");
+                Logger.LogFatal("Main", "stop");
+            }
+            finally
+            {
+                Logger.Instance.LogEvent -= handler;
+            }
+            Assert.Equal(new[] { "ERROR [Db] down", "INFO [Net] up", "DEBUG [] sql", "FATAL [Main] stop" }, lines);
+        }
+
+        [Fact]
+        public void TriggerRunsEverySubscriberAndLogsTheOneThatThrows()
+        {
+            List<string> calls = new List<string>();
+            EventHandler<EargsLog> handler = (s, e) => { calls.Add("first"); throw new InvalidOperationException("broken"); };
+            handler += (s, e) => calls.Add("second " + e.Message);
+            using (LogCapture log = new LogCapture())
+            {
+                EventHandlerTrigger.TriggerEvent(handler, this, new EargsLog { Message = "tick" });
+                Assert.True(log.Has("[EventHandlerTrigger] Catch an exception : broken"));
+            }
+            Assert.Equal(new[] { "first", "second tick" }, calls);
+        }
+
         [Fact]
         public void DataValidChecksAddressesNumbersAndBlanks()
         {
@@ -78,6 +115,20 @@ namespace LorleDex.Tests
 
         [Fact]
         public void CachesKeepValuesUntilRemovedOrExpired()
+        {
+            // Under Mono, System.Web takes over the settings of the domain that uses it.
+            AppDomain domain = AppDomain.CreateDomain("cache", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(UseCaches);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void UseCaches()
         {
             CacheHelper.SetCache("plan", "A");
             DataCache.SetCache("line", 3);

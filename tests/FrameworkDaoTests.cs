@@ -93,31 +93,11 @@ namespace LorleDex.Tests
         }
 
         [Fact]
-        public void AddRefusesADuplicateThenEditDeleteAndClear()
+        public void ClearThenBatchAddWritesEveryBatch()
         {
             SlotDao dao = FiveSlots();
-            Dictionary<string, ParamBean> slot = Maps("slotId", "D1", "typeId", "2", "typeName", "锁格超时");
-
-            Assert.Equal(0, dao.IsDataExist(slot));
-            Assert.Equal(1, dao.AddNewDataInfo(slot));
-            Assert.Equal(1, dao.IsDataExist(slot));
-
-            string id = TestDb.Query("select id from tt_trash_slots where slotId='D1'").Rows[0][0].ToString();
-            Assert.Equal(1, dao.UpdateDataById(Maps("typeId", "3", "typeName", "禁上传"), id));
-            Assert.Equal("D1|3|禁上传", TestDb.Query("select concat_ws('|', slotId, typeId, typeName) from tt_trash_slots where id=" + int.Parse(id)).Rows[0][0]);
-
-            Assert.Equal(1, dao.DeleteDataInfoById(id));
-            Assert.Equal(5, dao.GetCountByCondition(null, null, null, null));
-
             Assert.True(dao.TruncationData());
             Assert.Equal(0, dao.GetCountByCondition(null, null, null, null));
-        }
-
-        [Fact]
-        public void BatchAddWritesEveryBatch()
-        {
-            SlotDao dao = FiveSlots();
-            dao.TruncationData();
             List<Dictionary<string, ParamBean>> rows = Enumerable.Range(1, 7)
                 .Select(i => Maps("slotId", "S" + i, "typeId", "1", "typeName", "无信息")).ToList();
 

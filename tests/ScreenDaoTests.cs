@@ -1,6 +1,7 @@
 using CalraNor.Database.Bean;
 using CalraNor.Database.Dao;
 using LorleDex.Business;
+using LorleDex.Views.TableControls.Basics.Dao;
 using LorleDex.Views.TableControls.Reports.Dao;
 using System;
 using System.Collections.Generic;
@@ -26,8 +27,8 @@ namespace LorleDex.Tests
         }
 
         /// <summary>
-        /// The Instance of a DAO class the tests cannot name (internal), as the DaoBase the screen
-        /// hands TableManager.
+        /// The Instance of the DAO class a record screen names, as the DaoBase the screen hands
+        /// TableManager.
         /// </summary>
         public static DaoBase Dao(string typeName)
         {
@@ -449,8 +450,6 @@ namespace LorleDex.Tests
     /// </summary>
     public class TrashSlotsDaoTests
     {
-        private const string Dao = "LorleDex.Views.TableControls.Basics.Dao.DaoTrashSlotsInfo";
-
         private static Dictionary<string, ParamBean> Slot(string slotId, string typeId, string typeName)
         {
             return new Dictionary<string, ParamBean>
@@ -469,7 +468,7 @@ namespace LorleDex.Tests
         public void TrashSlotIsAddedOnceAndTheSameSlotIsThenRefused()
         {
             TestDb.Reset("tt_trash_slots", new object[] { "slotId", "200", "typeId", 2, "typeName", "锁格超时" });
-            DaoBase dao = ScreenCalls.Dao(Dao);
+            DaoBase dao = DaoTrashSlotsInfo.Instance;
 
             Assert.Equal(0, dao.IsDataExist(Slot("201", "1", "无信息")));
             Assert.Equal(1, dao.AddNewDataInfo(Slot("201", "1", "无信息")));
@@ -485,7 +484,7 @@ namespace LorleDex.Tests
                 new object[] { "slotId", "200", "typeId", 2, "typeName", "锁格超时" },
                 new object[] { "slotId", "201", "typeId", 1, "typeName", "无信息" });
 
-            Assert.Equal(1, ScreenCalls.Dao(Dao).UpdateDataById(Slot("202", "3", "禁上传"), "2"));
+            Assert.Equal(1, DaoTrashSlotsInfo.Instance.UpdateDataById(Slot("202", "3", "禁上传"), "2"));
             Assert.Equal("1,200,2,锁格超时;2,202,3,禁上传", Rows());
         }
 
@@ -496,7 +495,7 @@ namespace LorleDex.Tests
                 new object[] { "slotId", "200", "typeId", 2, "typeName", "锁格超时" },
                 new object[] { "slotId", "201", "typeId", 1, "typeName", "无信息" });
 
-            Assert.Equal(1, ScreenCalls.Dao(Dao).DeleteDataInfoById("1"));
+            Assert.Equal(1, DaoTrashSlotsInfo.Instance.DeleteDataInfoById("1"));
             Assert.Equal("2,201,1,无信息", Rows());
         }
     }

@@ -109,6 +109,8 @@ namespace CalraNor.NetClient
         {
             try
             {
+                // No tick may connect through the group being shut down.
+                TimeTickManager.Instance.TimeTickEvent -= this.OnTimeTickEvent;
                 // Not awaited, so ShutDown returns before the event loop group stops; errors are
                 // logged inside CloseBootstrapAsync.
                 this.CloseBootstrapAsync();

@@ -810,7 +810,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
                         }
                         else//记录错分记录中有重复条码，提示要人工检查
                         {
-                            bean.reason = "错分记录多个此条码，请人工勘误";
+                            ((ErrorPackBean)htErrorPackBean[strBarCode]).reason = "错分记录多个此条码，请人工勘误";
                         }
                         // This list keeps import order without duplicates. It drives both the SQL
                         // IN list and the row order of the result table.
@@ -895,10 +895,12 @@ namespace TorviTro.Views.TableControls.ReportRorm
                                 {
                                     continue;
                                 }
+                                // The data column of Excel column j: blank-header columns have none.
+                                int c = effectColIndex.IndexOf(j);
                                 NPOI.SS.UserModel.ICell cell = row.GetCell(j);
                                 if (cell == null)
                                 {
-                                    dataRow[j] = "";
+                                    dataRow[c] = "";
                                 }
                                 //数字类型的单元格要判断是否日期
                                 else
@@ -910,18 +912,18 @@ namespace TorviTro.Views.TableControls.ReportRorm
                                             // Date-formatted cells are stored as DateTime. Their
                                             // text form then holds a date and a time, which is
                                             // what GetValidErrorReport looks for.
-                                            dataRow[j] = cell.DateCellValue;
+                                            dataRow[c] = cell.DateCellValue;
                                         }
 
                                         else
                                         {
-                                            dataRow[j] = cell.NumericCellValue;
+                                            dataRow[c] = cell.NumericCellValue;
                                         }
                                     }
                                     //bool值类型
                                     else if (cell.CellType == NPOI.SS.UserModel.CellType.Boolean)
                                     {
-                                        dataRow[j] = cell.BooleanCellValue;
+                                        dataRow[c] = cell.BooleanCellValue;
                                     }
                                     //其余类型均为string类型
                                     else
@@ -931,7 +933,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
                                             // Error cells are left unset, so they read back as
                                             // empty text.
                                             if (cell.CellType != NPOI.SS.UserModel.CellType.Error)
-                                                dataRow[j] = cell.StringCellValue;
+                                                dataRow[c] = cell.StringCellValue;
                                         }
                                         catch (Exception ex)
                                         {

@@ -8,8 +8,8 @@ namespace CalraNor.Common
 {
     /// <summary>
     /// The process-wide ticker. It raises TimeTickEvent on a thread-pool thread every
-    /// TickInterval milliseconds (appSettings), the next tick only after the subscribers of the
-    /// last one have returned.
+    /// TickInterval milliseconds (appSettings), whether or not the last tick's subscribers have
+    /// returned.
     /// </summary>
     public class TimeTickManager
     {
@@ -54,7 +54,7 @@ namespace CalraNor.Common
             {
                 if (timer == null)
                 {
-                    timer = new Timer(OnTimer, null, interval, Timeout.Infinite);
+                    timer = new Timer(OnTimer, null, interval, interval);
                 }
             }
         }
@@ -74,13 +74,6 @@ namespace CalraNor.Common
         private void OnTimer(object state)
         {
             EventHandlerTrigger.TriggerEvent(TimeTickEvent, this, new EargsTimeTick());
-            lock (timerLock)
-            {
-                if (timer != null)
-                {
-                    timer.Change(interval, Timeout.Infinite);
-                }
-            }
         }
     }
 }

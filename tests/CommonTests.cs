@@ -22,6 +22,7 @@ namespace LorleDex.Tests
         {
             List<string> lines = new List<string>();
             EventHandler<EargsLog> handler = (s, e) => lines.Add(e.Level + " " + e.Message);
+            Logger.Instance.ReadConfiguration();
             Logger.Instance.LogEvent += handler;
             try
             {

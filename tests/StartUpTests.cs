@@ -1,4 +1,5 @@
 using CalraNor.Common;
+using CalraNor.Common.Log;
 using CalraNor.Common.Threads;
 using CalraNor.Database;
 using EvviZa;
@@ -86,6 +87,7 @@ namespace LorleDex.Tests
         {
             using (LogCapture capture = new LogCapture())
             {
+                Logger.Instance.ReadConfiguration();
                 DbManager.Instance.ReadConfguration();
                 DbManager.Instance.Init();
                 bool created = DbManager.Instance.CreateDbOperator() != null;

@@ -1,13 +1,14 @@
 using log4net;
 using log4net.Config;
+using log4net.Core;
 using CalraNor.Common.Eargs;
 using System;
 
 namespace CalraNor.Common.Log
 {
     /// <summary>
-    /// Process-wide logger over log4net. The static methods never throw, and before
-    /// ReadConfiguration has configured log4net they write nowhere but still raise LogEvent.
+    /// Process-wide logger over log4net, at the levels its settings give. The static methods
+    /// never throw.
     /// </summary>
     public class Logger
     {
@@ -55,51 +56,44 @@ namespace CalraNor.Common.Log
 
         public static void LogError(string name, string message)
         {
-            Write("ERROR", name, message);
+            Write(Level.Error, name, message);
         }
 
         public static void LogInfo(string name, string message)
         {
-            Write("INFO", name, message);
+            Write(Level.Info, name, message);
         }
 
         public static void LogDebug(string name, string message)
         {
-            Write("DEBUG", name, message);
+            Write(Level.Debug, name, message);
         }
 
         public static void LogFatal(string name, string message)
         {
-            Write("FATAL", name, message);
+            Write(Level.Fatal, name, message);
         }
 
-        private static void Write(string level, string name, string message)
+        /// <summary>
+        /// A line below the configured level is neither written nor raised.
+        /// </summary>
+        private static void Write(Level level, string name, string message)
         {
             string line = "[" + name + "] " + message;
             try
             {
-                switch (level)
+                if (!log.Logger.IsEnabledFor(level))
                 {
-                    case "ERROR":
-                        log.Error(line);
-                        break;
-                    case "INFO":
-                        log.Info(line);
-                        break;
-                    case "DEBUG":
-                        log.Debug(line);
-                        break;
-                    default:
-                        log.Fatal(line);
-                        break;
+                    return;
                 }
+                log.Logger.Log(typeof(Logger), level, line, null);
                 // Not through EventHandlerTrigger: a failing subscriber would log, and so call
                 // itself again.
                 EventHandler<EargsLog> handler = Instance.LogEvent;
                 if (handler != null)
                 {
                     EargsLog args = new EargsLog();
-                    args.Level = level;
+                    args.Level = level.Name;
                     args.Message = line;
                     handler(Instance, args);
                 }

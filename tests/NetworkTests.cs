@@ -79,14 +79,17 @@ namespace LorleDex.Tests
             int openPort = ((IPEndPoint)line.LocalEndpoint).Port;
             int closedPort = StubServer.FreePort();
             int port = StubServer.FreePort();
-            EventHandler<EargsChannelRecv> handler = (s, e) => messages.Add(e.Message);
-            NetClientManager.Instance.ChannelRecvEvent += handler;
+            EventHandler<EargsChannelRecv> handler = null;
             try
             {
                 using (new StubServer(port, "line1", "127.0.0.1", openPort, "line2", "127.0.0.1", closedPort))
                 {
                     PointAt(port);
                     Assert.True(StubServer.Wait(() => ConnectedTo(port)));
+                    // Only this connection's frames: one from an earlier stand-in may still arrive.
+                    IChannel channel = NetClientManager.Instance.ClientChannel;
+                    handler = (s, e) => { if (e.ClientChannel == channel) messages.Add(e.Message); };
+                    NetClientManager.Instance.ChannelRecvEvent += handler;
 
                     JObject status = JsonContentTools.Instance.GetObjectElement("ClientStatus", Next("MonitorDeviceStatus"));
                     Dictionary<string, string> lines = new Dictionary<string, string>();

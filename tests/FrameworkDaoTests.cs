@@ -1,5 +1,6 @@
 using CalraNor.Common;
 using CalraNor.Common.Excel;
+using CalraNor.Database;
 using CalraNor.Database.Bean;
 using CalraNor.Database.Dao;
 using CalraNor.Views.Tables;
@@ -104,6 +105,36 @@ namespace LorleDex.Tests
             // Three statements of at most three rows, committed two statements at a time.
             Assert.Equal(7, dao.BatchAddData(rows, 3, 2));
             Assert.Equal(Enumerable.Range(1, 7).Select(i => "S" + i).ToArray(), SlotIds(dao.GetPageData(0, 1, 7, null, null, null)));
+
+            // An empty cell (null) is written as empty text.
+            Assert.Equal(1, dao.BatchAddData(new List<Dictionary<string, ParamBean>> { Maps("slotId", "S8", "typeId", "1", "typeName", null) }));
+            Assert.Equal(1, dao.IsDataExist(Maps("slotId", "S8", "typeName", "")));
+        }
+
+        [Fact]
+        public void DeleteByConditionAndByAKeyColumnRemoveOnlyTheirRows()
+        {
+            SlotDao dao = FiveSlots();
+            Assert.Equal(3, dao.DeleteDataInfoByCondition(Maps("typeId", "1"), null, null, null, null));
+            Assert.Equal(1, dao.DaoDBHelper.DeleteDataForId(dao.GetTableName(), "slotId", "B1"));
+            Assert.Equal(new[] { "C1" }, SlotIds(dao.GetPageData(0, 1, 1, null, null, null)));
+        }
+
+        [Fact]
+        public void OneOperatorRunsStatementsAfterABatchAndKeepsNoResultOfAFailedQuery()
+        {
+            SlotDao dao = FiveSlots();
+            using (DbOperator opt = DbManager.Instance.CreateDbOperator())
+            {
+                Assert.Equal(1, opt.ExecuteUpdateTrans(new List<string> { "delete from tt_trash_slots where slotId='A1'" }));
+                Assert.Equal(1, opt.ExecuteUpdate("delete from tt_trash_slots where slotId='A2'"));
+                opt.ExecuteQuery("select count(*) from tt_trash_slots");
+                Assert.True(opt.Reader.Read());
+                Assert.Equal(3, System.Convert.ToInt32(opt.Reader[0]));
+                opt.ExecuteQuery("select count(*) from no_such_table");
+                Assert.Null(opt.Reader);
+            }
+            Assert.Equal(3, dao.GetCountByCondition(null, null, null, null));
         }
 
         [Fact]

@@ -3,7 +3,9 @@ using CalraNor.JsonClient;
 using CalraNor.NetClient;
 using CalraNor.NetClient.Eargs;
 using CalraNor.NetServer;
+using DotNetty.Buffers;
 using DotNetty.Transport.Channels;
+using DotNetty.Transport.Channels.Embedded;
 using EvviZa;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,6 +16,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace LorleDex.Tests
@@ -135,8 +138,24 @@ namespace LorleDex.Tests
         }
 
         [Fact]
-        public void FrameServerLogsWhatAClientSendsAndAnswersIt()
+        public void ClientAndServerReleaseTheFramesTheyRead()
         {
+            EmbeddedChannel channel = new EmbeddedChannel();
+            IByteBuffer toClient = Unpooled.CopiedBuffer(Encoding.UTF8.GetBytes("{\"ServiceName\":\"Ping\"}"));
+            IByteBuffer toServer = Unpooled.CopiedBuffer(Encoding.UTF8.GetBytes("{\"ServiceName\":\"Ping\"}"));
+            NetClientManager.Instance.OnChannelMessage(channel, toClient);
+            NetServerManager.Instance.OnChannelMessage(channel, toServer);
+            Assert.Equal(0, toClient.ReferenceCount);
+            Assert.Equal(0, toServer.ReferenceCount);
+        }
+
+        [Fact]
+        public async Task FrameServerLogsWhatAClientSendsAndAnswersIt()
+        {
+            // A server that was never started stops without a fault.
+            await (Task)typeof(NetServerManager).GetMethod("CloseServer", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(new NetServerManager(), null);
+
             EventHandler<EargsChannelRecv> handler = (s, e) => messages.Add(e.Message);
             NetClientManager.Instance.ChannelRecvEvent += handler;
             using (LogCapture log = new LogCapture())

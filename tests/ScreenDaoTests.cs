@@ -217,6 +217,11 @@ namespace LorleDex.Tests
             Assert.Equal(3, count);
             Assert.Equal(1, table.Rows.Count);
             ScreenCalls.AssertRow(table, "date", Today, "num", 2);
+
+            // A date range without dates is today too.
+            table = ScreenCalls.Query(DaoPackOnByMonth.Instance, ScreenCalls.Maps(DaoPackOnByMonth.Instance, null, null), out count);
+            Assert.Equal(3, count);
+            ScreenCalls.AssertRow(table, "date", Today, "num", 2);
         }
 
         [Fact]
@@ -246,6 +251,11 @@ namespace LorleDex.Tests
             DataTable table = ScreenCalls.Query(DaoMaxPackOnByDay.Instance, null, out int count);
             Assert.Equal(3, count);
             Assert.Equal(1, table.Rows.Count);
+            ScreenCalls.AssertRow(table, "date", Today, "num", 2);
+
+            // A date range without dates is today too.
+            table = ScreenCalls.Query(DaoMaxPackOnByDay.Instance, ScreenCalls.Maps(DaoMaxPackOnByDay.Instance, null, null), out count);
+            Assert.Equal(3, count);
             ScreenCalls.AssertRow(table, "date", Today, "num", 2);
         }
 

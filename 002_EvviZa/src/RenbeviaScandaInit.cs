@@ -98,7 +98,7 @@ namespace EvviZa
         private void ReadConfguration()
         {
             // The first ReadConfiguration that throws skips the rest and the success row. The
-            // error is only logged, and Init still goes on to start the task and the services.
+            // error is logged and passed on, so Init starts nothing and the program exits.
             try
             {
                 Logger.Instance.ReadConfiguration();
@@ -111,6 +111,7 @@ namespace EvviZa
             catch (Exception e)
             {
                 Logger.LogError("ServerInitializer", "【ServerInit】： 配置文件载入失败! 程序将自动退出，异常信息 : " + e.Message);
+                throw;
             }
         }
         /// <summary>

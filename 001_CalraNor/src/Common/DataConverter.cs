@@ -37,7 +37,7 @@ namespace CalraNor.Common
         {
             hexString = hexString.Replace("-", "");
             hexString = hexString.Replace(" ", "");
-            if (hexString.Length % 2 != 0) hexString += " ";
+            if (hexString.Length % 2 != 0) hexString = hexString.Insert(hexString.Length - 1, "0");
             byte[] returnBytes = new byte[hexString.Length / 2];
             for (int i = 0; i < returnBytes.Length; i++)
                 returnBytes[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);

@@ -17,7 +17,7 @@ namespace CalraNor.Common
             {
                 Regex ipAddrRegex =
                     new Regex(
-                        @"((?:(?:25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d)))\.){3}(?:25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d))))");
+                        @"^((?:(?:25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d)))\.){3}(?:25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d))))$");
                 if (ipAddrRegex.IsMatch(ip))
                     return true;
                 else
@@ -46,6 +46,8 @@ namespace CalraNor.Common
         public static bool IsInt(string value)
         {
             //传递的参数必须为数字
+            if (IsNull(value))
+                return false;
             for (int i = 0; i < value.Length; i++)
             {
                 if (!char.IsNumber(value, i))
@@ -62,7 +64,7 @@ namespace CalraNor.Common
         /// <returns></returns>
         public static bool IsEndWithComma(string str)
         {
-            str = str.Trim();
+            str = str?.Trim();
             if (IsNull(str))
                 return false;
             if (str.Length < 2)

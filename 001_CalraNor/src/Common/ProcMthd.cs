@@ -138,10 +138,10 @@ namespace CalraNor.Common
         {
             Process proc = new Process();
             proc.StartInfo.FileName = pName; //进程路径
-            if (StartProcess(ref proc))
-                return true;
-            else
-                return false;
+            // The started process runs on; only this handle to it is released.
+            bool started = StartProcess(ref proc);
+            proc.Dispose();
+            return started;
         }
 
         /// <summary>

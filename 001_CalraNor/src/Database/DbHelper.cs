@@ -190,7 +190,7 @@ namespace CalraNor.Database
                             DialogTools.ShowPromptDialog("数据错误!");
                             return 0;
                         }
-                        string j_value = EscapeLiteral(maps[keys[j]].Value.ToString());
+                        string j_value = EscapeLiteral(maps[keys[j]].Value);
                         sql = sql + j_value + "','";
                     }
                     sql = sql.Trim().TrimEnd('\'');
@@ -272,7 +272,6 @@ namespace CalraNor.Database
             Dictionary<string, ParamBean> maps = new Dictionary<string, ParamBean>();
             maps.Add(condition, new ParamBean(value));
             daoParams.tableName = tableName;
-            daoParams.condition = condition;
             daoParams.maps = maps;
             return DeleteData(daoParams);
         }

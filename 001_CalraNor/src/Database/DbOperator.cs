@@ -54,7 +54,7 @@ namespace CalraNor.Database
             try
             {
                 // The result is left in Reader. If the connection is not open or the query fails,
-                // Reader keeps its previous value.
+                // Reader is null.
                 this.DoQuery(sql, paramsList);
             }
             catch (Exception e)
@@ -149,6 +149,10 @@ namespace CalraNor.Database
                             }
                         }
                     }
+                    // The transaction begun after the last commit, or the only one of an empty
+                    // list, holds nothing; committing it leaves the connection free for the next
+                    // call.
+                    trans.Commit();
                     this.affectRows = affectRows;
                 }
             }
@@ -240,6 +244,13 @@ namespace CalraNor.Database
         private void DoQuery(string sql, List<DbParameter> paramsList)
         {
             DbDataReader dbDataReader = null;
+            // The previous result is closed first: it would keep the connection busy, and a
+            // failed query must not leave it to be read as this one's.
+            if (this.reader != null)
+            {
+                this.reader.Close();
+                this.reader = null;
+            }
             if (connection == null || connection.State != ConnectionState.Open)
             {
                 return;

@@ -211,6 +211,8 @@ namespace CalraNor.NetClient
             int length = buffer.ReadableBytes;
             byte[] bytes = new byte[length];
             buffer.GetBytes(0, bytes);
+            // The frame is not handed on down the pipeline, so it is released here.
+            buffer.Release();
             string content = Encoding.UTF8.GetString(bytes);
 
             EargsChannelRecv args = new EargsChannelRecv();

@@ -133,13 +133,17 @@ namespace CalraNor.NetServer
         {
             string id = channel.Id.AsLongText();
 
-            // Removing first keeps Add from throwing on a duplicate id.
-            if (this.clientsDict.ContainsKey(id))
+            // Removing first keeps Add from throwing on a duplicate id. Channels run on several
+            // worker threads, so the dictionary is changed under its lock.
+            lock (this.clientsDict)
             {
-                this.clientsDict.Remove(id);
-            }
+                if (this.clientsDict.ContainsKey(id))
+                {
+                    this.clientsDict.Remove(id);
+                }
 
-            this.clientsDict.Add(id, channel);
+                this.clientsDict.Add(id, channel);
+            }
 
             string name = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + "." + System.Reflection.MethodBase.GetCurrentMethod().Name;
             string channelIdMessage = channel.Id.AsShortText();
@@ -149,9 +153,12 @@ namespace CalraNor.NetServer
         public void OnChannelInactive(IChannel channel)
         {
             string id = channel.Id.AsLongText();
-            if (this.clientsDict.ContainsKey(id))
+            lock (this.clientsDict)
             {
-                this.clientsDict.Remove(id);
+                if (this.clientsDict.ContainsKey(id))
+                {
+                    this.clientsDict.Remove(id);
+                }
             }
 
             string name = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + "." + System.Reflection.MethodBase.GetCurrentMethod().Name;
@@ -170,6 +177,8 @@ namespace CalraNor.NetServer
             // Reads from absolute index 0 and leaves the reader index unchanged; the decoded
             // frame's payload begins at 0.
             buffer.GetBytes(0, bytes);
+            // The frame is not handed on down the pipeline, so it is released here.
+            buffer.Release();
             string content = Encoding.UTF8.GetString(bytes);
 
             string name = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + "." + System.Reflection.MethodBase.GetCurrentMethod().Name;
@@ -198,6 +207,12 @@ namespace CalraNor.NetServer
         {
             await RunServerAsync();
 
+            // A failed bind is logged in RunServerAsync and leaves no active channel.
+            if (this.mBoundChannel == null || !this.mBoundChannel.Active)
+            {
+                return;
+            }
+
             string name = "NetServerManager.StartServer";
             string info = "Start Frame Serve Bind To [" + this.bindPort + "] Successed";
             Logger.LogInfo(name, info);
@@ -208,7 +223,7 @@ namespace CalraNor.NetServer
             try
             {
                 // If Init never bound a channel, this throws and is logged, and the groups below
-                // are still shut down.
+                // are still shut down once they exist.
                 await this.mBoundChannel.CloseAsync();
             }
             catch (Exception e)
@@ -219,10 +234,14 @@ namespace CalraNor.NetServer
             }
             finally
             {
-                // Each group gets a 100 ms quiet period and at most 1 s to stop.
-                await Task.WhenAll(
-                this.mBossGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)),
-                this.mWorkerGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)));
+                // Each group gets a 100 ms quiet period and at most 1 s to stop. Before the server
+                // thread has made them there is nothing to stop.
+                if (this.mBossGroup != null && this.mWorkerGroup != null)
+                {
+                    await Task.WhenAll(
+                    this.mBossGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)),
+                    this.mWorkerGroup.ShutdownGracefullyAsync(TimeSpan.FromMilliseconds(100), TimeSpan.FromSeconds(1)));
+                }
             }
         }
 

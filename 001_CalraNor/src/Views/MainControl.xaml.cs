@@ -578,13 +578,13 @@ namespace CalraNor.Views
                     CreateChildMenuItem(args);
                 }
                 // The menu bar item is added for both top-level and child items, after the
-                // left-list entries. Any exception here is swallowed, so a failing item is
-                // silently skipped.
+                // left-list entries. An exception here is logged and the item skipped.
                 MenuBar.CreateMenuItem(args.item, args.parent, args.isClick,args.isControlItem);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.LogError("OnMenuCreateEvent", "Catch an Exception : " + ex.Message);
             }
 
         }
@@ -599,8 +599,9 @@ namespace CalraNor.Views
                 string controlContent = args.ControlHeader;
                 MenuControlLoad(controlName, controlContent);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.LogError("OnControlMenuClick", "Catch an Exception : " + ex.Message);
             }
         }
         private void  CreateParentMenuItem(EargsMenuItemCreate args)

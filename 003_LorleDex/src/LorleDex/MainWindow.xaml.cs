@@ -1,3 +1,4 @@
+using CalraNor.Common.Log;
 using CalraNor.Views.Common;
 using CalraNor.Views;
 using CalraNor.Views.Menu;
@@ -21,6 +22,8 @@ namespace LorleDex
 		//初始化
 		public MainWindow()
 		{
+			// Builds the window from MainWindow.xaml, which hooks Window_Loaded.
+			InitializeComponent();
 
 			// Panels are registered by name first so later lookups by that name can find them.
 			InitWindowManager();
@@ -59,6 +62,7 @@ namespace LorleDex
 					main.LoadNewControlInPanel(w, "ControlCenter", "主页", true, true);
 				}
 			} catch(Exception ex) {
+				Logger.LogError("Window_Loaded", "Catch an Exception : " + ex.Message);
 			}
 		}
 

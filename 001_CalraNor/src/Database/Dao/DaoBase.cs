@@ -146,6 +146,12 @@ namespace CalraNor.Database.Dao
             string having, string[] ignoreKeys)
         {
             DaoParams daoParams = new DaoParams();
+            daoParams.tableName = GetTableName();
+            daoParams.condition = condition;
+            daoParams.maps = maps;
+            daoParams.ignoreKeys = ignoreKeys;
+            daoParams.group = group;
+            daoParams.having = having;
             return DaoDBHelper.DeleteDataForCondition(daoParams);
         }
 
@@ -229,7 +235,7 @@ namespace CalraNor.Database.Dao
             catch (Exception ex)
             {
                 Logger.LogError(null, ex.Message);
-                flag = 0;
+                flag = -1;
             }
 
             return flag;

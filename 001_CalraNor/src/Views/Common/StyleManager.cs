@@ -41,7 +41,7 @@ namespace CalraNor.Views.Common
             // the instance is still created.
             try
             {
-                background = new ImageBrush(new BitmapImage(new Uri(Path.GetFullPath("./Resources/windowBackground.jpg"))));
+                background = new ImageBrush(new BitmapImage(new Uri("pack://SiteOfOrigin:,,,/Resources/windowBackground.jpg")));
 
                 background = Brushes.White;
 
@@ -88,14 +88,13 @@ namespace CalraNor.Views.Common
         }
 
         /// <summary>
-        /// Loaded on first call and then cached; GetFullPath resolves the relative path against the
-        /// current working directory.
+        /// Loaded on first call and then cached, from the executable's folder.
         /// </summary>
         public BitmapImage GetFolderIcon()
         {
             if (folder == null)
             {
-                folder = new BitmapImage(new Uri(Path.GetFullPath("./Resources/Folder.png")));
+                folder = new BitmapImage(new Uri("pack://SiteOfOrigin:,,,/Resources/Folder.png"));
             }
             return folder;
         }
@@ -104,7 +103,7 @@ namespace CalraNor.Views.Common
         {
             if (expanderItemIcon == null)
             {
-                expanderItemIcon = new BitmapImage(new Uri(Path.GetFullPath("./Resources/expander_item.png")));
+                expanderItemIcon = new BitmapImage(new Uri("pack://SiteOfOrigin:,,,/Resources/expander_item.png"));
             }
             return expanderItemIcon;
         }

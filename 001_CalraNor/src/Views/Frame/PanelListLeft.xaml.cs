@@ -23,16 +23,18 @@ namespace CalraNor.Views.Frame
 
         public ExpanderItem CreateItem(String itemName, String itemText, Boolean isOpen)
         {
-            // Text is checked but itemName is not; a null itemName throws at ContainsKey after the
-            // item is already shown.
+            // Text is checked but itemName is not; a null itemName throws at ContainsKey.
             if(Util.IsNull(itemText))
             {
                 return null;
             }
+            // A name already mapped keeps its one item, which hiding by name then finds.
+            if (expanders.ContainsKey(itemName))
+            {
+                return expanders[itemName];
+            }
             ExpanderItem e = new ExpanderItem(isOpen);
             e.ItemTitle.Text = itemText;
-            // The item is added to the panel even when its name is already in the map, so a
-            // duplicate name shows but cannot be found by name.
             ItemList.Children.Add(e);
 
             if (e != null && !expanders.ContainsKey(itemName))

@@ -29,8 +29,8 @@ namespace CalraNor.Views.Frame
         }
 
         /// <summary>
-        /// Throws on a duplicate controlName after the item is already in the list, leaving the
-        /// list and map out of step.
+        /// Throws on a duplicate controlName before the item is put in the list, so the list and
+        /// map stay in step.
         /// </summary>
         public void AddItem(String controlName, TaskListItem item)
         {
@@ -38,8 +38,8 @@ namespace CalraNor.Views.Frame
             {
                 return;
             }
-            ListTask.Items.Add(item);
             map.Add(controlName, item);
+            ListTask.Items.Add(item);
         }
 
         public void RemoveItemByName(String itemName)
@@ -126,7 +126,7 @@ namespace CalraNor.Views.Frame
                     RenbeviaParams.Instance.MainControl.MenuBar.ListItemPositionTop - ListTask.TranslatePoint(new Point(0, 0), null).Y;
                 TaskListItem treeItem1 = ListTask.SelectedItem as TaskListItem;
                 // The dragged item is taken from the current selection, not from e.Data; with no
-                // selection this throws and the catch drops the drop silently.
+                // selection this throws and the catch logs it.
                 double itemHeight = treeItem1.ActualHeight;
                 double itemIndex = userOffset / itemHeight;
                 // Rounds to the nearest 1-based slot, e.g. offset 75 with height 30 gives 2.5,
@@ -152,11 +152,13 @@ namespace CalraNor.Views.Frame
                     // 根据鼠标位置计算当前项对应的选择项序列
                     ListTask.Items.Insert(showItemIndex - 1, treeItem1);
                 }
-                // Reset of the highlight set in DragOver; skipped if an exception is thrown above.
+                // Reset of the highlight set in DragOver.
                 ListTask.BorderBrush = Brushes.Gray;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ListTask.BorderBrush = Brushes.Gray;
+                Logger.LogError("[ListTask_Drop]", "catch a exception: " + ex.Message);
             }
         }
 

@@ -91,9 +91,8 @@ namespace CalraNor.Views.Frame
                     DoLogSortInfo((RichTextBox)ui, value, color);
                     break;
                 case "Clear":
-                    // logLineCount is not reset here, so after a manual clear the automatic clear
-                    // comes earlier than MAX_LOG_LINE new lines.
                     this.RichTxtBoxControlMessage.Document.Blocks.Clear();
+                    logLineCount = 0;
                     break;
             }
         }

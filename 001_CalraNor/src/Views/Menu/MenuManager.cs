@@ -150,9 +150,9 @@ namespace CalraNor.Views.Menu
         #region 菜单点击事件
         public void HanleControlItemClick(String name, String header)
         {
-            // Removes the MENU prefix that DoCreateItem added. Replace removes every occurrence,
-            // so "MenuSubMenu" becomes "Sub".
-            String controlName = name.Replace(MENU, "");
+            // Removes the MENU prefix that DoCreateItem added, and only that, so "MenuSubMenu"
+            // becomes "SubMenu".
+            String controlName = name.StartsWith(MENU) ? name.Substring(MENU.Length) : name;
             EargsControlMenuClick eargs = new EargsControlMenuClick();
             eargs.ControlName = controlName;
             eargs.ControlHeader = header;

@@ -116,6 +116,7 @@ namespace CalraNor.Views.Tables
                 else if (param.ColumnType == ColumnType.TYPE_TIME)
                 {
                     PanelDataTime time = element as PanelDataTime;
+                    time.SetDateTime(string.Format("{0:yyyy-MM-dd HH:mm:ss}", row[item]));
                 }
                 else if (param.ColumnType == ColumnType.TYPE_LIST)
                 {

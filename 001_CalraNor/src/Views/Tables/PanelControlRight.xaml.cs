@@ -100,10 +100,9 @@ namespace CalraNor.Views.Tables {
         /// <param name="name">控件名称</param>
         /// <param name="handler">事件回调</param>
         public void CreateCombobox(DaoBase dao,string id,string content,string name, RoutedEventHandler handler) {
-            // This checks the inner StackPanel rather than GbStatistSetting, so a combobox added
-            // before any button sits in a group box that is still collapsed.
-            if (StatisticsSettingGroup.Visibility == Visibility.Collapsed) {
-                StatisticsSettingGroup.Visibility = Visibility.Visible;
+            // The group box starts collapsed, as for buttons.
+            if (GbStatistSetting.Visibility == Visibility.Collapsed) {
+                GbStatistSetting.Visibility = Visibility.Visible;
             }
 
             PanelSettingGroup group  = new PanelSettingGroup(dao,id,content,name, handler);
@@ -121,8 +120,8 @@ namespace CalraNor.Views.Tables {
         /// <param name="selected"></param>
         /// <param name="handler"></param>
         public void CreateCombobox(string name, Dictionary<string, PairInfo> list, int selected, SelectionChangedEventHandler handler){
-            if (StatisticsSettingGroup.Visibility == Visibility.Collapsed) {
-                StatisticsSettingGroup.Visibility = Visibility.Visible;
+            if (GbStatistSetting.Visibility == Visibility.Collapsed) {
+                GbStatistSetting.Visibility = Visibility.Visible;
             }  
             PanelSettingGroup group = new PanelSettingGroup(name, list, selected, handler);
 

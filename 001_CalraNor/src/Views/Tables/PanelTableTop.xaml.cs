@@ -64,7 +64,7 @@ namespace CalraNor.Views.Tables
         private void SetViewTools(int mode)
         {
             // 查询按键都不用截取
-            BtnQueryItem.Visibility = Visibility.Collapsed;
+            BtnQueryItem.Visibility = Visibility.Visible;
 
             switch (mode) 
             {

@@ -609,10 +609,12 @@ namespace CalraNor.Views.Tables
             {
                 tableControl.SetMessage("正在添加。。。", MessageLevel.LEVEL_NORMAL);
                 object keepMaps = maps;
-                // DoCheckAddCondition also replaces maps with the candidate values. A failed check
-                // rejects a duplicate row without touching the database.
+                // DoCheckAddCondition also replaces maps with the candidate values, so the saved
+                // conditions are put back on every way out. A failed check rejects a duplicate row
+                // without touching the database.
                 if (!DoCheckAddCondition(items))
                 {
+                    maps = (Dictionary<string, ParamBean>)keepMaps;
                     return "已存在相同的分拣规则，不能重复添加!";
                 }
                 Boolean flag_doCheckAddCondition = true;
@@ -636,9 +638,9 @@ namespace CalraNor.Views.Tables
                 if (flag_doCheckAddCondition)
                 {
                     dataCount = 0;
-                    // After a successful add, maps still holds the inserted values. Refresh and
-                    // later exports then filter by them until a new query or RefreshAll.
                     int flag = dao.AddNewDataInfo(maps);
+                    // Refresh and later exports keep the conditions the table had before the add.
+                    maps = (Dictionary<string, ParamBean>)keepMaps;
                     Refresh();
                     if (flag > 0)
                     {
@@ -658,6 +660,7 @@ namespace CalraNor.Views.Tables
                 }
                 else
                 {
+                    maps = (Dictionary<string, ParamBean>)keepMaps;
                     return "添加条件审核失败!";
                 }
 
@@ -666,9 +669,8 @@ namespace CalraNor.Views.Tables
             {
                 tableControl.SetMessage("添加方法发生错误！", MessageLevel.LEVEL_ERROR);
                 Logger.LogError("AddNewItem", "【ServerView】： Catch an exception : " + e.Message);
+                return "添加方法发生错误！";
             }
-            // Returned after success and also after a caught exception, so the caller cannot tell
-            // those two apart.
             return "添加成功";
         }
 
@@ -1012,7 +1014,9 @@ namespace CalraNor.Views.Tables
 
         private void DataRowChangedHandler(Object sender, DataRowChangeEventArgs e)
         {
-            DoUpdateByIdItem(sender, true);
+            // The sender is the table, not an element of the grid, so the row is taken from the
+            // grid's selection, where the edit happens.
+            DoUpdateByIdItem(null, true);
         }
 
 
@@ -1295,9 +1299,8 @@ namespace CalraNor.Views.Tables
                 if (tableAction.Name != null)
                     image.SetValue(Image.ToolTipProperty, tableAction.Name);
                 image.SetValue(Image.MarginProperty, new Thickness(3));
-                // Icons are resolved against the process working directory, not the assembly
-                // location.
-                image.SetValue(Image.SourceProperty, new BitmapImage(new Uri(Path.GetFullPath("./Resources/" + tableAction.Icon))));
+                // Icons are resolved against the executable's folder.
+                image.SetValue(Image.SourceProperty, new BitmapImage(new Uri("pack://SiteOfOrigin:,,,/Resources/" + tableAction.Icon)));
                 image.SetValue(Image.StretchProperty, Stretch.Fill);
                
                 image.SetValue(Image.WidthProperty, 16.0);

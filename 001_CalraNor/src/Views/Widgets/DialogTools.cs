@@ -140,20 +140,26 @@ namespace CalraNor.Views.Widgets
 
         /// <summary>
         /// The overlay sits on the adorner layer above ui instead of opening a modal window.
-        /// AdornerLayer.GetAdornerLayer returns null when ui has no adorner layer above it.
+        /// AdornerLayer.GetAdornerLayer returns null when ui has no adorner layer above it; the
+        /// work then runs without the overlay.
         /// </summary>
         public static LoadingDialog ShowMaskDialog(UIElement ui, string message, DoWorkEventHandler handler)
         {
             AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(ui);
             ProgressAdorner progress = new ProgressAdorner(ui, message);
-            adornerLayer.Add(progress);
+            adornerLayer?.Add(progress);
             LoadingDialog dialog = progress.GetDialog();
             dialog.worker.DoWork += handler;
             // RunWorkerCompleted also fires when the handler throws, so the overlay is removed
             // either way.
             dialog.worker.RunWorkerCompleted += (object s,RunWorkerCompletedEventArgs e)=> {
-                adornerLayer.Remove(progress);
+                adornerLayer?.Remove(progress);
             };
+            // The dialog starts its worker when it is loaded, which needs the layer.
+            if (adornerLayer == null)
+            {
+                dialog.worker.RunWorkerAsync();
+            }
             return dialog;
         }
 

@@ -32,9 +32,11 @@ namespace CalraNor.Views.Widgets
         /// <param name="e"></param>
         private void TaskListItem_Loaded(object sender, RoutedEventArgs e)
         {
-            // Loaded runs each time the item enters the visual tree, and each run adds these
-            // handlers again.
+            // Loaded runs each time the item enters the visual tree, so the handlers are taken
+            // off before they are added.
+            this.MouseLeftButtonUp -= Item_MouseLeftButtonUp;
             this.MouseLeftButtonUp += Item_MouseLeftButtonUp;
+            this.MouseDoubleClick -= Item_MouseDoubleClick;
             this.MouseDoubleClick += Item_MouseDoubleClick;
         }
 
@@ -67,14 +69,13 @@ namespace CalraNor.Views.Widgets
         {
             try
             {
-                // The path is relative to the working directory, e.g. "Home" gives
-                // ./Resources/Home.png. If this throws, defult_item.png is loaded, and that
-                // fallback is not inside a try.
-                ItemImage.Source = new BitmapImage(new Uri(Path.GetFullPath(@"./Resources/" + fileName + ".png")));
+                // The path is in the executable's folder, e.g. "Home" gives Resources/Home.png.
+                // If this throws, defult_item.png is loaded, and that fallback is not inside a try.
+                ItemImage.Source = new BitmapImage(new Uri(@"pack://SiteOfOrigin:,,,/Resources/" + fileName + ".png"));
             }
             catch (Exception e)
             {
-                ItemImage.Source = new BitmapImage(new Uri(Path.GetFullPath(@"./Resources/defult_item.png")));
+                ItemImage.Source = new BitmapImage(new Uri(@"pack://SiteOfOrigin:,,,/Resources/defult_item.png"));
                 Logger.LogError("TaskListItem.SetItemImage", "Catch an exception : " + e.Message);
             }
         }
@@ -124,22 +125,21 @@ namespace CalraNor.Views.Widgets
         private void DoPanelCloseByName()
         {
             //如果当前item为选中状态，则需关闭页面
-            if (null != main.PanelContainer && null != main.PanelContainer.Children)
+            bool isShown = null != main.PanelContainer && main.PanelContainer.Children.Contains(control);
+            if (isShown)
             {
-                // This clears the whole container whether or not this item's page is the one
-                // shown.
                 main.PanelContainer.Children.Clear();
             }
 
             //从item列表中移除
             main.ListRight.RemoveItemByName(ItemName.Name);
             //列表中还有其他的item
-            if (main.ListRight.GetItemCount() > 0)
+            if (isShown && main.ListRight.GetItemCount() > 0)
             {
                 //选择最右侧的列表项
                 TaskListItem item = main.ListRight.GetItemById(0) as TaskListItem;
                 // After removal, the item at index 0 is selected and its page is shown. Nothing
-                // happens when the list is empty.
+                // happens when the list is empty or another page was shown.
                 main.ListRight.SetSelectIndex(item);
                 //切换页面
                 item.DoTaskListItemClick();

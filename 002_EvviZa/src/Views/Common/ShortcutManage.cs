@@ -48,11 +48,10 @@ namespace EvviZa.Views.Common
 
         private void InitImage()
         {
-            // GetFullPath resolves against the process's current directory, not the executable's
-            // folder.
-            backImage = new BitmapImage(new System.Uri(@System.IO.Path.GetFullPath("./Resources/back_button.png")));
-            forwardImage = new BitmapImage(new System.Uri(@System.IO.Path.GetFullPath("./Resources/forward_button.png")));
-            homeImage = new BitmapImage(new System.Uri(@System.IO.Path.GetFullPath("./Resources/home.png")));
+            // SiteOfOrigin is the executable's folder, whatever the working directory.
+            backImage = new BitmapImage(new System.Uri("pack://SiteOfOrigin:,,,/Resources/back_button.png"));
+            forwardImage = new BitmapImage(new System.Uri("pack://SiteOfOrigin:,,,/Resources/forward_button.png"));
+            homeImage = new BitmapImage(new System.Uri("pack://SiteOfOrigin:,,,/Resources/home.png"));
         }
 
         private void LoadItem()

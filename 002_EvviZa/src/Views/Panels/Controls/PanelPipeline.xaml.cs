@@ -116,7 +116,9 @@ namespace EvviZa.Views.Panels.Controls
 
             double resudal = 0.0;
             int index = 0;
-            for (; width * resudal < height; index++)
+            // The tangent is inexact (tan 45° is just under 1), so a remainder of rounding size
+            // ends the loop too.
+            for (; height - width * resudal > 1e-9; index++)
             {
                 DoDrewTetragonum(spMain, width, height - width * resudal,0,0,0,0,0, key + index,"", brushs[index % brushs.Length],va);
                 resudal += System.Math.Tan(System.Math.PI * angle / 180);

@@ -55,10 +55,10 @@ namespace LorleDex.Views.Contents
         }
 
         public const string PANEL_NAME = "ControlCenter";
-        private const string pathGreen = "./Resources/green_32.png";
-        private const string pathRed = "./Resources/red_32.png";
-        private const string pathGray = "./Resources/gray_32.png";
-        private const string pathRenbevia = "./Resources/InitImage.jpg";
+        private const string pathGreen = "pack://SiteOfOrigin:,,,/Resources/green_32.png";
+        private const string pathRed = "pack://SiteOfOrigin:,,,/Resources/red_32.png";
+        private const string pathGray = "pack://SiteOfOrigin:,,,/Resources/gray_32.png";
+        private const string pathRenbevia = "pack://SiteOfOrigin:,,,/Resources/InitImage.jpg";
         private BitmapImage bitmapGray;
         private BitmapImage bitmapGreen;
         private BitmapImage bitmapRed;
@@ -98,11 +98,11 @@ namespace LorleDex.Views.Contents
         {
             InitializeComponent();
             delUpdateTextBox = new DelUpdateTextBox(UpdateTextBox);
-            string path = System.IO.Path.GetFullPath(pathGray);
+            string path = pathGray;
             bitmapGray = new BitmapImage(new Uri(path));
-            path = System.IO.Path.GetFullPath(pathGreen);
+            path = pathGreen;
             bitmapGreen = new BitmapImage(new Uri(path));
-            path = System.IO.Path.GetFullPath(pathRed);
+            path = pathRed;
             bitmapRed = new BitmapImage(new Uri(path));
             delPBoxShow = new DelPBoxShow(PBoxShow);
             StartStatus.Stretch = Stretch.None;
@@ -185,13 +185,17 @@ namespace LorleDex.Views.Contents
                     ip = JsonContentTools.Instance.GetElement("IP", jobjSub);
                     string port = JsonContentTools.Instance.GetElement("Port", jobjSub);
                     string status = JsonContentTools.Instance.GetElement("Status", jobjSub);
-                    if (clientStatus.ContainsKey(sName) == false)
+                    // Filled on the network thread, read on the UI thread.
+                    lock (clientStatus)
                     {
-                        clientStatus.Add(sName, new ServerStatus(sName, ip, port, status));
-                    }
-                    else
-                    {
-                        clientStatus[sName].SetStatusValue(sName, ip, port, status);
+                        if (clientStatus.ContainsKey(sName) == false)
+                        {
+                            clientStatus.Add(sName, new ServerStatus(sName, ip, port, status));
+                        }
+                        else
+                        {
+                            clientStatus[sName].SetStatusValue(sName, ip, port, status);
+                        }
                     }
 
                 }
@@ -214,11 +218,14 @@ namespace LorleDex.Views.Contents
 
         private void UpdateClientStatus()
         {
-            foreach (var item in clientStatus.Values)
+            lock (clientStatus)
             {
-                if (item != null)
+                foreach (var item in clientStatus.Values)
                 {
-                    UpdateControlStatus(item.ServerName, item.IP, item.Port, item.Status);
+                    if (item != null)
+                    {
+                        UpdateControlStatus(item.ServerName, item.IP, item.Port, item.Status);
+                    }
                 }
             }
         }
@@ -335,8 +342,14 @@ namespace LorleDex.Views.Contents
                 DialogTools.ShowPromptDialog("密码输入不可为空！");
                 return;
             }
-            if (userPwd.Equals("10001admin"))
+            // The password is a setting of App.config, StartShiftPassword.
+            if (userPwd.Equals(System.Configuration.ConfigurationManager.AppSettings["StartShiftPassword"]))
             {
+                if (comboType.SelectedValue == null)
+                {
+                    DialogTools.ShowPromptDialog("请先选择环线！");
+                    return;
+                }
                  string startClientName = comboType.Text;
                  string startClientIp = comboType.SelectedValue.ToString();
 

@@ -182,6 +182,10 @@ namespace TorviTro.Views.TableControls.ReportRorm
                     {
                         MessageBox.Show("文件已打开，请先关闭当前excel");
                     }
+                    else
+                    {
+                        DialogTools.ShowPromptDialog("获取分拣结果异常:" + ex.Message);
+                    }
                 }
             });
         }
@@ -239,6 +243,10 @@ namespace TorviTro.Views.TableControls.ReportRorm
                 if (ex.ToString().Contains("正由另一进程使用"))
                 {
                     MessageBox.Show("文件已打开，请先关闭当前excel");
+                }
+                else
+                {
+                    DialogTools.ShowPromptDialog("导入错分数据异常:" + ex.Message);
                 }
             }
         }
@@ -628,18 +636,19 @@ namespace TorviTro.Views.TableControls.ReportRorm
                     string destinationCode = row["destinationCode"].ToString();
                     string platID = row["platId"].ToString();
                     string carID = row["carId"].ToString();
-                    // An empty or non-numeric error code throws here. The catch then ends the
-                    // whole pass, so the removal step below does not run either.
-                    int dropErrorCode = Convert.ToInt32(row["droppedErrorCode"].ToString());
+                    // An empty or non-numeric error code counts as 0, a normal drop.
+                    int dropErrorCode;
+                    int.TryParse(row["droppedErrorCode"].ToString(), out dropErrorCode);
 
                     if (htErrorPackBean.ContainsKey(barcode))
                     {
                         if (!arListHasHandled.Contains(barcode))
                         {
                             ErrorPackBean bean = htErrorPackBean[barcode] as ErrorPackBean;
-                            // The placeholder is cleared first so that only a real reason, such as
-                            // the reject chute below, stays on the bean.
-                            if (bean.reason == "未找到落格记录")
+                            // The placeholder, and any conclusion of an earlier fetch, is cleared
+                            // first so that only a real reason, such as the reject chute below,
+                            // stays on the bean. The import's duplicate-barcode flag is kept.
+                            if (bean.reason != "错分记录多个此条码，请人工勘误")
                             {
                                 bean.reason = "";
                             }
@@ -767,9 +776,9 @@ namespace TorviTro.Views.TableControls.ReportRorm
         }
 
         /// <summary>
-        /// Reads every sheet, not only the one GetValidErrorReport picked. Column 3 is the barcode,
-        /// 4 the send time, 5 the computed station and 6 the wrong station. A row whose send time
-        /// does not parse is skipped with a message.
+        /// Reads every sheet of at least seven columns, not only the one GetValidErrorReport
+        /// picked. Column 3 is the barcode, 4 the send time, 5 the computed station and 6 the
+        /// wrong station. A row whose send time does not parse is skipped with a message.
         /// </summary>
         private void initBarCodeList(DataSet ds)
         {
@@ -781,6 +790,10 @@ namespace TorviTro.Views.TableControls.ReportRorm
                 arListErrorPackList.Clear();//　保存条码数据
                 foreach (DataTable dt in ds.Tables)
                 {
+                    if (dt.Columns.Count < 7)
+                    {
+                        continue;
+                    }
                     foreach (DataRow dr in dt.Rows)
                     {
                         string strBarCode = dr[3].ToString();
@@ -882,7 +895,9 @@ namespace TorviTro.Views.TableControls.ReportRorm
                             #region
                             if (row.RowNum == 0)
                             {
-                                string name = row.GetCell(j).StringCellValue;
+                                // A missing header cell has no name; a numeric one is named by
+                                // its text.
+                                string name = row.GetCell(j)?.ToString();
                                 if (name != null && name != "" && name.Length > 0)
                                 {
                                     dataTable.Columns.Add(name);//表头起名
@@ -963,8 +978,8 @@ namespace TorviTro.Views.TableControls.ReportRorm
         /// <summary>
         /// Picks the last sheet that has a column-4 value containing both ':' and a space, meaning
         /// a date with a time. The break only leaves the row loop, so later sheets can still
-        /// replace the index. The index stays -1 when no sheet qualifies. An exception, such as a
-        /// sheet with fewer than five columns, keeps whatever index was found so far.
+        /// replace the index. The index stays -1 when no sheet qualifies. Sheets with fewer than
+        /// five columns are passed over.
         /// </summary>
         public void GetValidErrorReport(DataSet ds, out int index)
         {
@@ -974,6 +989,10 @@ namespace TorviTro.Views.TableControls.ReportRorm
                 for (int s = 0; s < ds.Tables.Count; s++)
                 {
                     DataTable dt = ds.Tables[s];
+                    if (dt.Columns.Count < 5)
+                    {
+                        continue;
+                    }
                     foreach (DataRow dr in dt.Rows)
                     {
                         string strTime = (dr[4]).ToString();

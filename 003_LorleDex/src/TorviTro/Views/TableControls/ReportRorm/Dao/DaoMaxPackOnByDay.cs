@@ -92,13 +92,17 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
                 startTime = dateConditionBean.BeginDate;//取得开始时间
                 // BeginDate is expected as "yyyy-MM-dd HH:mm:ss". A value whose first
-                // space-separated part has fewer than two '-' parts throws here.
-                string[] startTimeArr = startTime.Split(' ');
-                string startDate = startTimeArr[0];
-                string[] startDateArr = startDate.Split('-');
-                string year = startDateArr[0];
-                string month = startDateArr[1];
-                year_month = year + month;//生成年月group
+                // space-separated part has fewer than two '-' parts throws here; a bean without a
+                // begin date falls back to today below.
+                if (startTime != null)
+                {
+                    string[] startTimeArr = startTime.Split(' ');
+                    string startDate = startTimeArr[0];
+                    string[] startDateArr = startDate.Split('-');
+                    string year = startDateArr[0];
+                    string month = startDateArr[1];
+                    year_month = year + month;//生成年月group
+                }
                 endTime = dateConditionBean.EndDate;//取得结束时间
 
             }
@@ -115,8 +119,8 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             // LEFT(recordDate, 13) keeps "yyyy-MM-dd HH", so the inner query counts records per
             // hour. LEFT(time, 10) keeps "yyyy-MM-dd", so the outer MAX keeps that day's top hour.
             // If a day has 40 records at 9 and 55 at 10, its row gets num = 55. Both bounds are
-            // exclusive.
-            string sql = "  SELECT LEFT(time, 10) as date  , MAX(total) as num  FROM (SELECT LEFT(recordDate, 13) as time, COUNT(*) as total FROM  " + DATABASE_TABLE_NAME + "  WHERE " + COLUMN_RECORD_DATE + "> '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + "<'" + EscapeSql(endTime) + "' GROUP BY LEFT(recordDate, 13)  )AS packOn   GROUP BY LEFT(time, 10);";
+            // inclusive.
+            string sql = "  SELECT LEFT(time, 10) as date  , MAX(total) as num  FROM (SELECT LEFT(recordDate, 13) as time, COUNT(*) as total FROM  " + DATABASE_TABLE_NAME + "  WHERE " + COLUMN_RECORD_DATE + ">= '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + "<='" + EscapeSql(endTime) + "' GROUP BY LEFT(recordDate, 13)  )AS packOn   GROUP BY LEFT(time, 10);";
 
             DataTable tableQuery =  DaoDBHelper.QueryBySql(sql);
             if(tableQuery == null)
@@ -153,7 +157,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             }
             // Platform 0 rows are left out, and an optional platId entry narrows the count to one
             // platform.
-            string sqlWhere = " where recordDate >  '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + " < '" + EscapeSql(endTime) + "' AND platId <> '0' ";
+            string sqlWhere = " where recordDate >=  '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + " <= '" + EscapeSql(endTime) + "' AND platId <> '0' ";
 
 
             

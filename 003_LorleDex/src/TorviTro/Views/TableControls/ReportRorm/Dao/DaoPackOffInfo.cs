@@ -84,10 +84,10 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                 toDate = date + " 23:59:59";
             }
 
-            // Both bounds are strict, so a record stamped exactly at fromDate or toDate is left
-            // out. platId <> '0' also drops rows whose platId is NULL, so the only NULL platId
+            // Both bounds are inclusive, so a record stamped exactly at fromDate or toDate counts.
+            // platId <> '0' also drops rows whose platId is NULL, so the only NULL platId
             // left is the ROLLUP total row.
-            condition = $" where {COLUMN_RECORD_DATE} >  '{EscapeSql(fromDate)}' AND {COLUMN_RECORD_DATE} < '{EscapeSql(toDate)}' AND platId <> '0' ";
+            condition = $" where {COLUMN_RECORD_DATE} >=  '{EscapeSql(fromDate)}' AND {COLUMN_RECORD_DATE} <= '{EscapeSql(toDate)}' AND platId <> '0' ";
 
             if (maps != null)
             {
@@ -163,7 +163,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
             // Same filter as GetPageData; keep the two in step so this count equals that row
             // count. The condition argument is replaced here.
-            condition = $" where {COLUMN_RECORD_DATE} >  '{EscapeSql(fromDate)}' AND {COLUMN_RECORD_DATE} < '{EscapeSql(toDate)}' AND platId <> '0' ";
+            condition = $" where {COLUMN_RECORD_DATE} >=  '{EscapeSql(fromDate)}' AND {COLUMN_RECORD_DATE} <= '{EscapeSql(toDate)}' AND platId <> '0' ";
             if (maps != null)
             {
 

@@ -74,12 +74,16 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                 ParamBean paramBean = maps[COLUMN_RECORD_DATE];
                 DateBean dateBean = (DateBean)paramBean.Value; // 开始时间
                 beginDateTime = dateBean.BeginDate;
-                string[] beginDateTimeArray = beginDateTime.Split(' ');
-                string yearAndMonth = beginDateTimeArray[0];
-                string[] beginDateArray = yearAndMonth.Split('-');
-                string year = beginDateArray[0];
-                string month = beginDateArray[1];
-                limitMonth = year + month;
+                // A bean without a begin date falls back to today below.
+                if (beginDateTime != null)
+                {
+                    string[] beginDateTimeArray = beginDateTime.Split(' ');
+                    string yearAndMonth = beginDateTimeArray[0];
+                    string[] beginDateArray = yearAndMonth.Split('-');
+                    string year = beginDateArray[0];
+                    string month = beginDateArray[1];
+                    limitMonth = year + month;
+                }
                 endDateTime = dateBean.EndDate;
             }
 
@@ -97,7 +101,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             // date and num must match COLUMN_TIME_MONTH and COLUMN_TOTAL, which the chart axes
             // read.
             string where = "  SELECT LEFT(recordDate, 10) as date, COUNT(* ) as num FROM  " + DATABASE_TABLE_NAME + " ";
-            where += " WHERE recordDate> '"+ EscapeSql(beginDateTime) + "' AND recordDate<'"+ EscapeSql(endDateTime) + "'" + " ";
+            where += " WHERE recordDate>= '"+ EscapeSql(beginDateTime) + "' AND recordDate<='"+ EscapeSql(endDateTime) + "'" + " ";
             where += "GROUP BY LEFT(recordDate, 10)";
 
            
@@ -125,7 +129,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
 
             // With no period, the count covers today from 00:00:00 to 23:59:59. Both bounds are
-            // strict, so records at exactly those times fall outside.
+            // inclusive, so records at exactly those times count.
             if (beginDateTime == null || endDateTime == null)
             {
                 string endDate = DateTime.Now.ToString("yyyy-MM-dd");
@@ -135,7 +139,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             }
 
             // Rows with platId '0' are never counted.
-            string where = " where recordDate >  '" + EscapeSql(beginDateTime) + "' AND recordDate < '" + EscapeSql(endDateTime) + "' AND platId <> '0' ";
+            string where = " where recordDate >=  '" + EscapeSql(beginDateTime) + "' AND recordDate <= '" + EscapeSql(endDateTime) + "' AND platId <> '0' ";
 
             if (maps != null)
             {

@@ -97,9 +97,9 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                 endDate = now + " 23:59:59";
             }
 
-            // The begin bound is inclusive and the end bound is exclusive. Rows with platId '0'
+            // Both bounds are inclusive. Rows with platId '0'
             // are always left out.
-            String sqlDate = " where recordDate >=  '" + EscapeSqlValue(beginDate) + "' AND recordDate < '" + EscapeSqlValue(endDate) + "' AND platId <> '0' ";
+            String sqlDate = " where recordDate >=  '" + EscapeSqlValue(beginDate) + "' AND recordDate <= '" + EscapeSqlValue(endDate) + "' AND platId <> '0' ";
 
             if (maps != null)
             {
@@ -159,7 +159,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                 endDate = now + " 23:59:59";
             }
 
-            String sqlDate = " where recordDate >=  '" + EscapeSqlValue(beginDate) + "' AND recordDate < '" + EscapeSqlValue(endDate) + "' AND platId <> '0' ";
+            String sqlDate = " where recordDate >=  '" + EscapeSqlValue(beginDate) + "' AND recordDate <= '" + EscapeSqlValue(endDate) + "' AND platId <> '0' ";
 
             if (maps != null)
             {

@@ -113,9 +113,9 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                 start = OneDay + " 00:00:00";
                 end = OneDay + " 23:59:59";
             }
-            // The start bound is inclusive and the end bound exclusive. Without dates, the range
+            // Both bounds are inclusive. Without dates, the range
             // falls on today's date. Platform 0 rows are left out.
-            string sqlWhere = " where recordDate >=  '" + EscapeSql(start) + "' AND " + COLUMN_RECORD_DATE + " < '" + EscapeSql(end) + "' AND platId <> '0' ";
+            string sqlWhere = " where recordDate >=  '" + EscapeSql(start) + "' AND " + COLUMN_RECORD_DATE + " <= '" + EscapeSql(end) + "' AND platId <> '0' ";
 
             if (maps != null)
             {
@@ -204,7 +204,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             }
             // The bounds and filters match GetPageData, so the count agrees with the rows it
             // returns.
-            string sqlWhere = " where recordDate >=  '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + " < '" + EscapeSql(endTime) + "' AND platId <> '0' ";
+            string sqlWhere = " where recordDate >=  '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + " <= '" + EscapeSql(endTime) + "' AND platId <> '0' ";
 
 
 

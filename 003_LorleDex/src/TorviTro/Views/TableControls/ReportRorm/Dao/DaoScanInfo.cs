@@ -94,8 +94,8 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                 start = OneDay + " 00:00:00";
                 end = OneDay + " 23:59:59";
             }
-            // Both bounds are exclusive. Platform 0 rows are left out.
-            string sqlWhere = " where recordDate >  '" + EscapeSql(start) + "' AND " + COLUMN_RECORD_DATE + " < '" + EscapeSql(end) + "' AND platId <> '0' ";
+            // Both bounds are inclusive. Platform 0 rows are left out.
+            string sqlWhere = " where recordDate >=  '" + EscapeSql(start) + "' AND " + COLUMN_RECORD_DATE + " <= '" + EscapeSql(end) + "' AND platId <> '0' ";
 
             if (maps != null)
             {
@@ -154,7 +154,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                 startTime = OneDay + " 00:00:00";
                 endTime = OneDay + " 23:59:59";
             }
-            string sqlWhere = " where recordDate >  '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + " < '" + EscapeSql(endTime) + "' AND platId <> '0' ";
+            string sqlWhere = " where recordDate >=  '" + EscapeSql(startTime) + "' AND " + COLUMN_RECORD_DATE + " <= '" + EscapeSql(endTime) + "' AND platId <> '0' ";
 
 
 

@@ -136,7 +136,7 @@ namespace LorleDex.Tests
             Assert.Equal("A", CacheHelper.GetCache("plan"));
             Assert.Equal(3, DataCache.GetCache("line"));
 
-            CacheHelper.RemoveAllCache("plan");
+            CacheHelper.RemoveCache("plan");
             Assert.Null(CacheHelper.GetCache("plan"));
 
             CacheHelper.SetCache("short", "B", TimeSpan.FromMilliseconds(300));

@@ -88,7 +88,7 @@ namespace LorleDex.Tests
             using (LogCapture capture = new LogCapture())
             {
                 Logger.Instance.ReadConfiguration();
-                DbManager.Instance.ReadConfguration();
+                DbManager.Instance.ReadConfiguration();
                 DbManager.Instance.Init();
                 bool created = DbManager.Instance.CreateDbOperator() != null;
                 log = capture.Lines.ToArray();

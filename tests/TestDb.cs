@@ -19,7 +19,7 @@ namespace LorleDex.Tests
         static TestDb()
         {
             Logger.Instance.ReadConfiguration();
-            DbManager.Instance.ReadConfguration();
+            DbManager.Instance.ReadConfiguration();
             DbManager.Instance.Init();
         }
 

@@ -103,7 +103,7 @@ namespace EvviZa
             {
                 Logger.Instance.ReadConfiguration();
                 RenbeviaParams.Instance.ReadConfiguration();
-                DbManager.Instance.ReadConfguration();
+                DbManager.Instance.ReadConfiguration();
                 TimeTickManager.Instance.ReadConfiguration();
                 LogManage.Instance.ReadConfiguration();     
                 AddInitList("读取配置文件成功", true);

@@ -48,7 +48,7 @@ namespace CalraNor.Common
         /// <summary> 
         /// 从缓存中移除指定键的缓存信息。 
         /// </summary> 
-        public static void RemoveAllCache(string CacheKey)
+        public static void RemoveCache(string CacheKey)
         {
             var _cache = HttpRuntime.Cache;
             _cache.Remove(CacheKey);

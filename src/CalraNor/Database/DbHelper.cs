@@ -31,8 +31,7 @@ namespace CalraNor.Database
 
         public int UpdateTable(DataTable table)
         {
-            int count = 0;
-            return count;
+            return 0;
         }
 
         /**
@@ -75,8 +74,7 @@ namespace CalraNor.Database
                 fields = "*";
             }
             string sql = "select " + fields + " from " + tablename + " " + CreateCondition(daoParams);
-            DataTable dt = this.QueryDataTable(sql);
-            return dt;
+            return this.QueryDataTable(sql);
         }
         /**
 	    * 通用更新接口
@@ -173,10 +171,10 @@ namespace CalraNor.Database
                 string[] keys = columns.Split(',');
                 String sql = "";
                 int size = list.Count;
-                int b = size / 100;
-                if (b == 0)
+                int rowsPerPercent = size / 100;
+                if (rowsPerPercent == 0)
                 {
-                    b = 1;
+                    rowsPerPercent = 1;
                 }
 
                 for (int i = 0; i < size; i++)
@@ -204,9 +202,9 @@ namespace CalraNor.Database
                         sql = "";
                     }
 
-                    if (i % b == 0)
+                    if (i % rowsPerPercent == 0)
                     {
-                        int percent = i / b;
+                        int percent = i / rowsPerPercent;
                         if (percent > 100)
                         {
                             percent = 100;
@@ -362,7 +360,7 @@ namespace CalraNor.Database
          * @param tableName 表名
          * @return true存在，false不存在
          */
-        public bool IsTableExit(string databaseName, string tableName)
+        public bool IsTableExist(string databaseName, string tableName)
         {
             string sql = "select TABLE_NAME from INFORMATION_SCHEMA.TABLES where TABLE_SCHEMA='" + EscapeLiteral(databaseName) + "' and TABLE_NAME='" + EscapeLiteral(tableName) + "'";
             DataTable dt = this.QueryBySql(sql);
@@ -418,7 +416,7 @@ namespace CalraNor.Database
             bool flag = false;
             if (!Util.IsNull(keywordValue) && keywordColumns != null && keywordColumns.Length != 0)
             {
-                sql = sql + " " + this.GetSearchKeyboardCondition(keywordColumns, keywordValue) + " and";
+                sql = sql + " " + this.GetSearchKeywordCondition(keywordColumns, keywordValue) + " and";
                 flag = true;
             }
             if ((condition != null) && (condition != ""))
@@ -459,10 +457,10 @@ namespace CalraNor.Database
                         continue;
                     }
 
-                    if (param.Type == 1 || param.Type == 3)
+                    if (param.Type == ParamBean.TYPE_ARRAY || param.Type == ParamBean.TYPE_LIST)
                     {
                         sql += " (";
-                        if (param.Type == 1)
+                        if (param.Type == ParamBean.TYPE_ARRAY)
                         {
                             String[] values = (String[])param.Value;
                             foreach (String v in values)
@@ -514,7 +512,7 @@ namespace CalraNor.Database
                         }
                         sql += ") and";
                     }
-                    else if (param.Type == 2)
+                    else if (param.Type == ParamBean.TYPE_DATE)
                     {
                         DateBean bean = (DateBean)param.Value;
                         if ((bean.BeginDate != null) && (!bean.BeginDate.Equals("")))
@@ -526,7 +524,7 @@ namespace CalraNor.Database
                             sql += " " + getKey(key, param.Prefix, isMore) + "<='" + EscapeLiteral(bean.EndDate) + "' and";
                         }
                     }
-                    else if (param.Type == 0)
+                    else if (param.Type == ParamBean.TYPE_STRING)
                     {
                         String value = param.Value.ToString();
                         if (value.Contains("*") || value.Contains("_"))
@@ -605,7 +603,7 @@ namespace CalraNor.Database
                 return "master." + key;
             }
         }
-        public string GetSearchKeyboardCondition(string[] searchKeywords, string value)
+        public string GetSearchKeywordCondition(string[] searchKeywords, string value)
         {
             if (searchKeywords == null || searchKeywords.Length == 0)
             {

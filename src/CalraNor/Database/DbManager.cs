@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 namespace CalraNor.Database
 {
     /// <summary>
-    /// Process-wide holder of the database settings. ReadConfguration must run before Init, because
+    /// Process-wide holder of the database settings. ReadConfiguration must run before Init, because
     /// Init passes on the connection string and provider that it reads.
     /// </summary>
     public class DbManager
@@ -62,7 +62,7 @@ namespace CalraNor.Database
             }
         }
 
-        public void ReadConfguration()
+        public void ReadConfiguration()
         {
             string methodName = "DbManager.ReadConfguration";
             try
@@ -96,16 +96,16 @@ namespace CalraNor.Database
         {
             // Callers must check for null, which comes back when the factory throws or Init never
             // created it.
-            DbOperator dbOpertor = null;
+            DbOperator dbOperator = null;
             try
             {
-                dbOpertor = this.dbFactory.CreateDbOperator();
+                dbOperator = this.dbFactory.CreateDbOperator();
             }
             catch (Exception e)
             {
                 Logger.LogError("DbManager", "Failed Get DbOperator！" + e.Message);
             }
-            return dbOpertor;
+            return dbOperator;
         }
 
         // 从连接字符串中解析出Database字段的值
@@ -115,12 +115,12 @@ namespace CalraNor.Database
             // "Server=h;Database=sort;" gives "sort"; with no match the result is empty.
             string pattern = "Database" + "\\=(.*?)\\;";
             MatchCollection mcs = Regex.Matches(this.dbConnStrContent, pattern);
-            string dataAlisa = "";
+            string databaseName = "";
             foreach (Match mc in mcs)
             {
-                dataAlisa = mc.Groups[1].ToString();
+                databaseName = mc.Groups[1].ToString();
             }
-            return dataAlisa;
+            return databaseName;
         }
         /// <summary>
         /// 获取完整的连接字符串
@@ -133,7 +133,7 @@ namespace CalraNor.Database
             MatchCollection mcs = Regex.Matches(conStr, pattern);
             foreach (Match mc in mcs)
             {
-                string oriCon = mc.Value.ToString();
+                string oriCon = mc.Value;
                 oriCon = oriCon.TrimEnd(new char[] { ';' });
                 string[] ary = oriCon.Split(new char[] { '=' });
                 if (ary[0].Equals(userId))

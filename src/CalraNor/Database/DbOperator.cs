@@ -209,7 +209,7 @@ namespace CalraNor.Database
         /// <param name="name">参数名称:带不带?都可以</param>
         public DbParameter CreateDbParameter(string name, object value, DbType type, int size = 0)
         {
-            DbParameter param = this.DoCreateDbPamameter();
+            DbParameter param = this.DoCreateDbParameter();
             param.ParameterName = name;
             param.Value = value;
             param.DbType = type;
@@ -292,7 +292,7 @@ namespace CalraNor.Database
             return command;
         }
 
-        private DbParameter DoCreateDbPamameter()
+        private DbParameter DoCreateDbParameter()
         {
             return factory.CreateParameter();
         }

@@ -24,7 +24,7 @@ namespace CalraNor.NetClient
         /// <summary>
         /// frame header size
         /// </summary>
-        private const int FRAME_HEADRE_SIZE = 4;
+        private const int FRAME_HEADER_SIZE = 4;
 
         /// <summary>
         /// instance
@@ -132,7 +132,7 @@ namespace CalraNor.NetClient
         {
             // Blocks the calling thread until the connect finishes or fails. Returns null when a
             // connect is already under way or the attempt failed.
-            return this.CreateClientAync(serverHost, serverPort).Result;
+            return this.CreateClientAsync(serverHost, serverPort).Result;
         }
 
         /// <summary>
@@ -231,9 +231,9 @@ namespace CalraNor.NetClient
 
         public void OnChannelException(IChannel channel, Exception exception)
         {
-            string message = "OnChannelException";
-            string methodAndMessage = "Catch an exception : " + exception.Message;
-            Logger.LogDebug(message, methodAndMessage);
+            string name = "OnChannelException";
+            string info = "Catch an exception : " + exception.Message;
+            Logger.LogDebug(name, info);
         }
 
         public bool IsConnected
@@ -248,7 +248,7 @@ namespace CalraNor.NetClient
 
         private void InitBootstrap()
         {
-            int frameHeaderSize = FRAME_HEADRE_SIZE;
+            int frameHeaderSize = FRAME_HEADER_SIZE;
 
             this.group = new MultithreadEventLoopGroup();
 
@@ -294,15 +294,15 @@ namespace CalraNor.NetClient
             }
         }
 
-        private async Task<IChannel> CreateClientAync(string serverHost, int serverPort)
+        private async Task<IChannel> CreateClientAsync(string serverHost, int serverPort)
         {
-            IChannel clientChannle = null;
+            IChannel clientChannel = null;
 
             // Overlapping calls, such as a tick arriving mid-connect, get null instead of starting
             // a second connect.
             if (this.tryConnect == true)
             {
-                return clientChannle;
+                return clientChannel;
             }
 
             this.tryConnect = true;
@@ -313,7 +313,7 @@ namespace CalraNor.NetClient
                 // failed connect.
                 IPAddress host = IPAddress.Parse(serverHost);
                 IPEndPoint endPoint = new IPEndPoint(host, serverPort);
-                clientChannle = await this.bootstrap.ConnectAsync(endPoint);
+                clientChannel = await this.bootstrap.ConnectAsync(endPoint);
             }
             catch (Exception e)
             {
@@ -325,7 +325,7 @@ namespace CalraNor.NetClient
             // Reached after success and after a caught failure alike, so the next tick can retry.
             this.tryConnect = false;
 
-            return clientChannle;
+            return clientChannel;
         }
 
         private async void CloseClientAsync()

@@ -191,9 +191,9 @@ namespace CalraNor.NetServer
 
         public void OnChannelException(IChannel channel, Exception exception)
         {
-            string message = "OnChannelException";
-            string methodAndMessage = "Catch an exception : " + exception.Message;
-            Logger.LogDebug(message, methodAndMessage);
+            string name = "OnChannelException";
+            string info = "Catch an exception : " + exception.Message;
+            Logger.LogDebug(name, info);
         }
         #endregion
 

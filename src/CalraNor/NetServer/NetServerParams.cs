@@ -48,7 +48,7 @@ namespace CalraNor.NetServer
         public void ReadConfiguration()
         {
             // Fixed values, not read from any source. FrameHeaderSize 4 must equal the client's
-            // FRAME_HEADRE_SIZE, or each side misreads the other's length prefix.
+            // FRAME_HEADER_SIZE, or each side misreads the other's length prefix.
             this.ServerAddress = "0.0.0.0";
             this.ServerPort = 8088;
             this.FrameHeaderSize = 4;

@@ -31,14 +31,14 @@ namespace CalraNor.Database.Dao
         /// 判断数据访问对象的数据表是否已存在
         /// </summary>
         /// <returns></returns>
-        public virtual bool IsTableExit()
+        public virtual bool IsTableExist()
         {
             if (DaoDBHelper == null)
                 return false;
             var dbName = DaoDBHelper.GetDatabaseName();
             if (Util.IsNull(dbName))
                 return false;
-            return DaoDBHelper.IsTableExit(dbName, GetTableName());
+            return DaoDBHelper.IsTableExist(dbName, GetTableName());
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace CalraNor.Database.Dao
         /// <param name="searchKeywords">关键词列名集合</param>
         /// <param name="value">关键词值</param>
         /// <returns></returns>
-        public string GetSearchKeyboardCondition(string[] searchKeywords, string value)
+        public string GetSearchKeywordCondition(string[] searchKeywords, string value)
         {
             if (searchKeywords == null || searchKeywords.Length == 0)
                 return "";

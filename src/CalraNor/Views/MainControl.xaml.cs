@@ -395,7 +395,7 @@ namespace CalraNor.Views
                 // Left pages back, Right pages forward and Return runs the query.
                 if (e.Key == Key.Left)
                 {
-                    gridPanel.manager.DoLastPage();
+                    gridPanel.manager.DoPreviousPage();
                 }
                 else if (e.Key == Key.Right)
                 {
@@ -444,7 +444,7 @@ namespace CalraNor.Views
             var gridPanel = sender as PanelTable;
             if (e.Key == Key.Left)
             {
-                gridPanel.manager.DoLastPage();
+                gridPanel.manager.DoPreviousPage();
             }
             else if (e.Key == Key.Right)
             {
@@ -662,7 +662,7 @@ namespace CalraNor.Views
           
             // A screen already listed in the task list is shown again rather than getting a second
             // entry.
-            if (ListRight.IsItemExit(controlName))
+            if (ListRight.IsItemExist(controlName))
             {
                 LoadExistPanelControl(_control, controlName, controlContent, true);
             }

@@ -57,7 +57,7 @@ namespace CalraNor.Views.Common
 
                 main.MenuBar.MenuOther.Background = toolbarColor;
 
-                main.ListRight.ListTask.Background = (Brush)Brushes.White;
+                main.ListRight.ListTask.Background = Brushes.White;
 
             }
             catch (Exception ex)

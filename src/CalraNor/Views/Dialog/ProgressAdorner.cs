@@ -13,7 +13,7 @@ namespace CalraNor.Views.Dialog
     {
         VisualCollection _visualCollection;
         private LoadingDialog dialog;
-        DockPanel _canvas;
+        DockPanel _panel;
 
         public ProgressAdorner(UIElement adornedElement,string message) : base(adornedElement)
         {
@@ -25,13 +25,13 @@ namespace CalraNor.Views.Dialog
             dialog.HorizontalAlignment = HorizontalAlignment.Center;
             dialog.SetMessage(message);
 
-            _canvas = new DockPanel();
+            _panel = new DockPanel();
             // Alpha AA is 170 of 255, so the panel is about two-thirds opaque white.
-            _canvas.Background = new BrushConverter().ConvertFromString("#AAFFFFFF") as Brush;
+            _panel.Background = new BrushConverter().ConvertFromString("#AAFFFFFF") as Brush;
 
-            _canvas.Children.Add(dialog);
+            _panel.Children.Add(dialog);
 
-            _visualCollection.Add(_canvas);
+            _visualCollection.Add(_panel);
         }
 
         public LoadingDialog GetDialog()
@@ -59,7 +59,7 @@ namespace CalraNor.Views.Dialog
         /// </summary>
         protected override Size ArrangeOverride(Size finalSize)
         {
-            _canvas.Arrange(new Rect(finalSize));
+            _panel.Arrange(new Rect(finalSize));
             return base.ArrangeOverride(finalSize);
         }
     }

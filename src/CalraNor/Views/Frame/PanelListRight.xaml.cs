@@ -89,10 +89,10 @@ namespace CalraNor.Views.Frame
         public void CloseAllItem()
         {
             // Keys are copied first so CloseItem can change the map without breaking the loop.
-            String[] ss = map.Keys.ToList().ToArray();
-            for(int i = 0; i < ss.Length; i++)
+            String[] keys = map.Keys.ToList().ToArray();
+            for(int i = 0; i < keys.Length; i++)
             {
-                map[ss[i]].CloseItem();
+                map[keys[i]].CloseItem();
             }
         }
 
@@ -107,7 +107,7 @@ namespace CalraNor.Views.Frame
             map[itemName].ItemOpen.Header = "在面板打开";
         }
 
-        public Boolean IsItemExit(String controlName)
+        public Boolean IsItemExist(String controlName)
         {
             if(map.ContainsKey(controlName))
             {
@@ -124,10 +124,10 @@ namespace CalraNor.Views.Frame
                 // Distance from the top of the list to the recorded item position, in pixels.
                 double userOffset =
                     RenbeviaParams.Instance.MainControl.MenuBar.ListItemPositionTop - ListTask.TranslatePoint(new Point(0, 0), null).Y;
-                TaskListItem treeItem1 = ListTask.SelectedItem as TaskListItem;
+                TaskListItem draggedItem = ListTask.SelectedItem as TaskListItem;
                 // The dragged item is taken from the current selection, not from e.Data; with no
                 // selection this throws and the catch logs it.
-                double itemHeight = treeItem1.ActualHeight;
+                double itemHeight = draggedItem.ActualHeight;
                 double itemIndex = userOffset / itemHeight;
                 // Rounds to the nearest 1-based slot, e.g. offset 75 with height 30 gives 2.5,
                 // then 3.
@@ -148,9 +148,9 @@ namespace CalraNor.Views.Frame
                 {
                     // Removing first shrinks the list by one, which is why the upper clamp is
                     // Count rather than Count + 1.
-                    ListTask.Items.Remove(treeItem1);
+                    ListTask.Items.Remove(draggedItem);
                     // 根据鼠标位置计算当前项对应的选择项序列
-                    ListTask.Items.Insert(showItemIndex - 1, treeItem1);
+                    ListTask.Items.Insert(showItemIndex - 1, draggedItem);
                 }
                 // Reset of the highlight set in DragOver.
                 ListTask.BorderBrush = Brushes.Gray;

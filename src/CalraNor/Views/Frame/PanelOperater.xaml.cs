@@ -170,16 +170,16 @@ namespace CalraNor.Views.Frame
             endTime.SetTime(23, 59, 59);
             endTime.Name = name;
             endTime.Margin = new Thickness(0, 5, 0, 0);
-            DockPanel dp1 = new DockPanel();
+            DockPanel timePanel = new DockPanel();
 
             DockPanel.SetDock(startTime, Dock.Top);
             DockPanel.SetDock(endTime, Dock.Bottom);
-            dp1.Children.Add(startTime);
-            dp1.Children.Add(endTime);
+            timePanel.Children.Add(startTime);
+            timePanel.Children.Add(endTime);
             dp.Children.Add(label);
-            dp.Children.Add(dp1);
+            dp.Children.Add(timePanel);
             DockPanel.SetDock(label, Dock.Top);
-            DockPanel.SetDock(dp1, Dock.Bottom);
+            DockPanel.SetDock(timePanel, Dock.Bottom);
             this.OperaterList.Children.Add(dp);
             return new PanelDataTime[] { startTime, endTime };
         }

@@ -16,7 +16,7 @@ namespace CalraNor.Views.Menu
 {
     /// <summary>
     /// Items are stored under MENU + name, so "AboutMe" is kept as "MenuAboutMe". GetMenuItem and
-    /// IsMenuItemExit take the bare name and add the prefix themselves.
+    /// IsMenuItemExist take the bare name and add the prefix themselves.
     /// </summary>
     public abstract class MenuManager
     {
@@ -54,15 +54,15 @@ namespace CalraNor.Views.Menu
             return menuItem;
         }
 
-        public bool IsMenuItemExit(String key)
+        public bool IsMenuItemExist(String key)
         {
-            bool isExit = false;
+            bool isExist = false;
             if (items.ContainsKey(MENU + key))
             {
-                isExit = true;
+                isExist = true;
             }
 
-            return isExit;
+            return isExist;
         }
 
         public void CreateSeparator(MenuItem parent)
@@ -148,7 +148,7 @@ namespace CalraNor.Views.Menu
         public static String MENU_ABOUT = "About";
 
         #region 菜单点击事件
-        public void HanleControlItemClick(String name, String header)
+        public void HandleControlItemClick(String name, String header)
         {
             // Removes the MENU prefix that DoCreateItem added, and only that, so "MenuSubMenu"
             // becomes "SubMenu".
@@ -251,7 +251,7 @@ namespace CalraNor.Views.Menu
                 TextBlock tbk = sender as TextBlock;
                 String selectItemName = tbk.Name;
                 String header = tbk.Text.ToString();
-                HanleControlItemClick(selectItemName, header);
+                HandleControlItemClick(selectItemName, header);
             }
             catch (Exception ex)
             {

@@ -27,13 +27,13 @@ namespace CalraNor.Views.Menu
             InitializeComponent();
         }
 
-        public MenuItem CreateTmpItem(string name, string hearder)
+        public MenuItem CreateTmpItem(string name, string header)
         {
             MenuItem item = new MenuItem();
             // WPF accepts only identifier-style names here. The click handlers pass this name on
             // to the menu manager.
             item.Name = name;
-            item.Header = hearder;
+            item.Header = header;
             return item;
         }
 
@@ -161,7 +161,7 @@ namespace CalraNor.Views.Menu
             {
                 // Manager failures are logged here, so the catch in AutoItem_Click only sees
                 // failures reading the item.
-                menuManager.HanleControlItemClick(name, header);
+                menuManager.HandleControlItemClick(name, header);
             }
             catch (Exception ex)
             {

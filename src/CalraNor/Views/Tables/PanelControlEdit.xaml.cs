@@ -167,7 +167,7 @@ namespace CalraNor.Views.Tables
             combo.Name = name;
             combo.MinWidth = 80;
             combo.HorizontalAlignment = HorizontalAlignment.Left;
-            combo.InitComBoBox(list);
+            combo.InitComboBox(list);
             return combo;
         }
 

@@ -46,10 +46,10 @@ namespace CalraNor.Views.Tables {
             ComboBoxSecond.SelectedIndex = second;
         }
 
-        public void SetDate(int year = 0, int mouth = 0, int day = 0){
+        public void SetDate(int year = 0, int month = 0, int day = 0){
             // The values are offsets added to the current date, not an absolute date; for example
             // (0, 1, -1) moves 1 Jan to 31 Jan. The picker starts at today.
-            PickerDateTime.SelectedDate = PickerDateTime.SelectedDate.Value.AddYears(year).AddMonths(mouth).AddDays(day);
+            PickerDateTime.SelectedDate = PickerDateTime.SelectedDate.Value.AddYears(year).AddMonths(month).AddDays(day);
         }
 
         public void SetDateTime(string datetime){

@@ -45,13 +45,13 @@ namespace CalraNor.Views.Tables {
             actions.Add("A107", "导出");
         }
 
-        public void Init(string name, TableBase table, DaoBase dao, Dictionary<string, TableParams> fields, int pageSize, int toolTopStyle = 0, int toolButtomStyle = 0, bool openKeywordSearch = false, bool loadDefaultCondition = false){
+        public void Init(string name, TableBase table, DaoBase dao, Dictionary<string, TableParams> fields, int pageSize, int toolTopStyle = PanelTableTop.QUERY_REFRESH_CLEAR, int toolBottomStyle = PanelTableBottom.ONLY_EXPORT, bool openKeywordSearch = false, bool loadDefaultCondition = false){
             this.name = name;
             this.table = table;
             // The manager is created before any call that uses it; InitTools reads
             // manager.PageSize.
             manager = new TableManager(this, dao, pageSize, fields);
-            manager.Init(toolTopStyle, toolButtomStyle);
+            manager.Init(toolTopStyle, toolBottomStyle);
             // Either run the query with the default condition or do a plain full refresh; only one
             // of the two runs.
             if (loadDefaultCondition) {
@@ -123,8 +123,8 @@ namespace CalraNor.Views.Tables {
             }
         }
 
-        public void SetDateTimePicket(int by, int bM, int bd, int bh, int bm, int bs, int ey, int eM, int ed, int eh, int em, int es){
-            manager.SetDateTimePicket(by, bM, bd, bh, bm, bs, ey, eM, ed, eh, em, es);
+        public void SetDateTimePicker(int by, int bM, int bd, int bh, int bm, int bs, int ey, int eM, int ed, int eh, int em, int es){
+            manager.SetDateTimePicker(by, bM, bd, bh, bm, bs, ey, eM, ed, eh, em, es);
         }
 
         public void SetGroup(string group, string having = null){
@@ -147,7 +147,7 @@ namespace CalraNor.Views.Tables {
             return ToolsTop;
         }
 
-        public PanelTableBottom GetPanelToolButtom(){
+        public PanelTableBottom GetPanelToolBottom(){
             return ToolButtom;
         }
 

@@ -76,7 +76,7 @@ namespace CalraNor.Views.Tables
         // 前一页按键
         private void BtnLastPage_Click(object sender, RoutedEventArgs e)
         {
-            manager.DoLastPage();
+            manager.DoPreviousPage();
         }
 
         // 下一页按键

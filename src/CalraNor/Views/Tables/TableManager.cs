@@ -35,11 +35,11 @@ namespace CalraNor.Views.Tables
             InitListFields();
         }
 
-        public void Init(int toolTopStyle, int toolButtomStyle)
+        public void Init(int toolTopStyle, int toolBottomStyle)
         {
             Init();
-            RegisterControl(toolTopStyle, toolButtomStyle);
-            InitDataGripModule(fields);
+            RegisterControl(toolTopStyle, toolBottomStyle);
+            InitDataGridModule(fields);
             InitDateTimePicker();
         }
 
@@ -51,7 +51,7 @@ namespace CalraNor.Views.Tables
         private String keyword = null;
 
         private const String TEXTBOX_NAME_PREFIX = "TxtBox";
-        public const String DATAGRIP_NAME_PREFIX = "Time";
+        public const String DATETIME_NAME_PREFIX = "Time";
         public const String BUTTON_NAME_PREFIX = "Btn";
         public const String IMAGE_NAME_PREFIX = "Img";
         public const String COMBOX_NAME_PREFIX = "Combox";
@@ -69,7 +69,7 @@ namespace CalraNor.Views.Tables
         private List<String> listFields = null;
         private DaoBase dao = null;
         private int dataCount = 0;
-        private bool isImportTrunction = true;
+        private bool isImportTruncation = true;
         private bool isActionNow = false;
 
         public List<String> InitListFields()
@@ -139,10 +139,10 @@ namespace CalraNor.Views.Tables
             }
         }
 
-        private void RegisterControl(int toolTopStyle, int toolButtomStyle)
+        private void RegisterControl(int toolTopStyle, int toolBottomStyle)
         {
             tableControl.GetPanelToolTop().Register(this, toolTopStyle);
-            tableControl.GetPanelToolButtom().Register(this, toolButtomStyle);
+            tableControl.GetPanelToolBottom().Register(this, toolBottomStyle);
 
         }
 
@@ -161,7 +161,7 @@ namespace CalraNor.Views.Tables
             }
         }
 
-        public void SetDateTimePicket(
+        public void SetDateTimePicker(
             int by, int bM, int bd, int bh, int bm, int bs, 
             int ey, int eM, int ed, int eh, int em, int es)
         {
@@ -287,12 +287,12 @@ namespace CalraNor.Views.Tables
             {
                 foreach (String key in dao.GetDateColumn())
                 {
-                    ParamBean pamabean = GetDateByConditionName(key);
-                    if (pamabean != null)
+                    ParamBean paramBean = GetDateByConditionName(key);
+                    if (paramBean != null)
                     {
                         // maps must already be a fresh dictionary, as DoQueryItem creates one. A
                         // null maps here throws, and a key added twice throws on Add.
-                        maps.Add(key, pamabean);
+                        maps.Add(key, paramBean);
                     }
                 }
             }
@@ -337,7 +337,7 @@ namespace CalraNor.Views.Tables
                 bean.Value = new DateBean(beginDate, endDate);
                 // Type 2 marks a date-range condition. The update paths also use 2 for date
                 // columns.
-                bean.Type = 2;
+                bean.Type = ParamBean.TYPE_DATE;
                 return bean;
             }
             return bean;
@@ -608,16 +608,16 @@ namespace CalraNor.Views.Tables
             try
             {
                 tableControl.SetMessage("正在添加。。。", MessageLevel.LEVEL_NORMAL);
-                object keepMaps = maps;
+                Dictionary<string, ParamBean> keepMaps = maps;
                 // DoCheckAddCondition also replaces maps with the candidate values, so the saved
                 // conditions are put back on every way out. A failed check rejects a duplicate row
                 // without touching the database.
                 if (!DoCheckAddCondition(items))
                 {
-                    maps = (Dictionary<string, ParamBean>)keepMaps;
+                    maps = keepMaps;
                     return "已存在相同的分拣规则，不能重复添加!";
                 }
-                Boolean flag_doCheckAddCondition = true;
+                Boolean allFieldsFilled = true;
                 maps = new Dictionary<string, ParamBean>();
                 foreach (String key in fields.Keys)
                 {
@@ -632,15 +632,15 @@ namespace CalraNor.Views.Tables
                     Boolean ret = DoAddItem(key, items[key]);
                     if (!ret)
                     {
-                        flag_doCheckAddCondition = false;
+                        allFieldsFilled = false;
                     }
                 }
-                if (flag_doCheckAddCondition)
+                if (allFieldsFilled)
                 {
                     dataCount = 0;
                     int flag = dao.AddNewDataInfo(maps);
                     // Refresh and later exports keep the conditions the table had before the add.
-                    maps = (Dictionary<string, ParamBean>)keepMaps;
+                    maps = keepMaps;
                     Refresh();
                     if (flag > 0)
                     {
@@ -660,7 +660,7 @@ namespace CalraNor.Views.Tables
                 }
                 else
                 {
-                    maps = (Dictionary<string, ParamBean>)keepMaps;
+                    maps = keepMaps;
                     return "添加条件审核失败!";
                 }
 
@@ -730,7 +730,7 @@ namespace CalraNor.Views.Tables
                 }
                 else
                 {
-                    maps.Add(key, new ParamBean(textValue, 2));
+                    maps.Add(key, new ParamBean(textValue, ParamBean.TYPE_DATE));
                 }
             }
             int flag = dao.UpdateDataById(maps, id);
@@ -792,7 +792,7 @@ namespace CalraNor.Views.Tables
                     }
                     else
                     {
-                        maps.Add(key, new ParamBean(itemValue, 2));
+                        maps.Add(key, new ParamBean(itemValue, ParamBean.TYPE_DATE));
                     }
                 }
                 int flag = dao.UpdateDataById(maps, id);
@@ -856,8 +856,8 @@ namespace CalraNor.Views.Tables
             try
             {
                 // Exports are limited to 300000 rows, checked against the current conditions.
-                int flag = dao.GetCountByCondition(maps, keyword, null, null);
-                if (flag > 300000)
+                int count = dao.GetCountByCondition(maps, keyword, null, null);
+                if (count > 300000)
                 {
                     DialogTools.ShowPromptDialog("一次最多导出30万数据！");
                     return;
@@ -913,7 +913,7 @@ namespace CalraNor.Views.Tables
                 ImportExcel importExcel = ImportExcel.Instance;
                 // With truncation enabled, a declined confirmation still imports, appending to the
                 // existing rows. A failed truncate cancels the import.
-                if (isImportTrunction)
+                if (isImportTruncation)
                 {
                     int result = DialogTools.ShowConfirmDialog("是否清空数据！为了您的数据安全，建议先导出备份");
                     if (result == DialogTools.OK)
@@ -952,9 +952,9 @@ namespace CalraNor.Views.Tables
             }
         }
 
-        public void SetImportTrunction(bool isImportTrunction)
+        public void SetImportTruncation(bool isImportTruncation)
         {
-            this.isImportTrunction = isImportTrunction;
+            this.isImportTruncation = isImportTruncation;
         }
 
         public void DoFirstPage()
@@ -969,7 +969,7 @@ namespace CalraNor.Views.Tables
             }
         }
 
-        public void DoLastPage()
+        public void DoPreviousPage()
         {
             // This moves to the previous page. Page 1 is the floor.
             if (currentPage > 1)
@@ -1020,7 +1020,7 @@ namespace CalraNor.Views.Tables
         }
 
 
-        public string CheckAndGetItemValue(DataRowView selectedItem, string colunmName)
+        public string CheckAndGetItemValue(DataRowView selectedItem, string columnName)
         {
             // "NONE" is returned when there is no row or the column lookup fails.
             string keyValue = "NONE";
@@ -1031,7 +1031,7 @@ namespace CalraNor.Views.Tables
             DataRow row = selectedItem.Row;
             try
             {
-                keyValue = row[colunmName].ToString();
+                keyValue = row[columnName].ToString();
             }
             catch (Exception e)
             {
@@ -1048,18 +1048,18 @@ namespace CalraNor.Views.Tables
             {
                 // maps is replaced here. DoAddNewItem then rebuilds it for the insert.
                 maps = new Dictionary<string, ParamBean>();
-                foreach (string str in fields.Keys)
+                foreach (string key in fields.Keys)
                 {
-                    if (!IsNeedField(str, ActionMode.MODE_ADD_QUERY))
+                    if (!IsNeedField(key, ActionMode.MODE_ADD_QUERY))
                     {
                         continue;
                     }
-                    DoAddItem(str, items[str]);
+                    DoAddItem(key, items[key]);
                 }
                 // A positive count means a row matching all the filled fields exists, so the add
                 // is blocked. If the check itself throws, it counts as no duplicate.
-                int num2 = dao.IsDataExist(maps);
-                if (num2 > 0)
+                int count = dao.IsDataExist(maps);
+                if (count > 0)
                 {
                     flag = false;
                 }
@@ -1072,7 +1072,7 @@ namespace CalraNor.Views.Tables
             return flag;
         }
 
-        private void InitDataGripModule(Dictionary<String, TableParams> fields)
+        private void InitDataGridModule(Dictionary<String, TableParams> fields)
         {
             foreach (String key in fields.Keys)
             {
@@ -1091,7 +1091,7 @@ namespace CalraNor.Views.Tables
                             Header = fields[key].ColumnName,
                             Binding = binding,
                             IsReadOnly = true,
-                            Width = new DataGridLength((double)fields[key].ColumnLength, DataGridLengthUnitType.Star)
+                            Width = new DataGridLength(fields[key].ColumnLength, DataGridLengthUnitType.Star)
                         };
                         tableControl.GetTableDataGrid().Columns.Add(textColumn);
                         // Text columns are already read-only. This only skips to the next field
@@ -1173,7 +1173,7 @@ namespace CalraNor.Views.Tables
                         // The picker names use the "Time" prefix plus Begin/End.
                         // tableControl.GetDataTimeBegin/End presumably look them up by these
                         // names.
-                        CreateDataTimePicker(DATAGRIP_NAME_PREFIX + key + "Begin", 1);
+                        CreateDataTimePicker(DATETIME_NAME_PREFIX + key + "Begin", 1);
                         tableControl.GetConditionModule(1).Children.Add(new TextBlock
                         {
                             Text = "--",
@@ -1181,7 +1181,7 @@ namespace CalraNor.Views.Tables
                             HorizontalAlignment = HorizontalAlignment.Center,
                             VerticalAlignment = VerticalAlignment.Center
                         });
-                        CreateDataTimePicker(DATAGRIP_NAME_PREFIX + key + "End", 1);
+                        CreateDataTimePicker(DATETIME_NAME_PREFIX + key + "End", 1);
                     }
                     //创建下拉框
                     else if (fields[key].ColumnType == ColumnType.TYPE_LIST)
@@ -1204,7 +1204,7 @@ namespace CalraNor.Views.Tables
             //表格标签
             FrameworkElementFactory textBlock = new FrameworkElementFactory(typeof(TextBlock));
             textBlock.Name = "NameTextBlock" + key;
-            // The factory itself is registered under this name. The Resiter* methods look it up
+            // The factory itself is registered under this name. The Register* methods look it up
             // and attach handlers to the template.
             textBlock.SetValue(TextBlock.NameProperty, TEXTBLOCK_NAME_PREFIX + key);
             textBlock.SetValue(TextBlock.VerticalAlignmentProperty, VerticalAlignment.Center);
@@ -1229,7 +1229,7 @@ namespace CalraNor.Views.Tables
             DataGridTemplateColumn templateField = new DataGridTemplateColumn
             {
                 Header = header,
-                Width = new DataGridLength((double)fields[key].ColumnLength, DataGridLengthUnitType.Star)
+                Width = new DataGridLength(fields[key].ColumnLength, DataGridLengthUnitType.Star)
             };
             DataTemplate dataTemplate = new DataTemplate();
             dataTemplate.VisualTree = textBlock;
@@ -1275,7 +1275,7 @@ namespace CalraNor.Views.Tables
             DataGridTemplateColumn templateField = new DataGridTemplateColumn
             {
                 Header = header,
-                Width = new DataGridLength((double)fields[key].ColumnLength, DataGridLengthUnitType.Star)
+                Width = new DataGridLength(fields[key].ColumnLength, DataGridLengthUnitType.Star)
             };
             DataTemplate dataTemplate = new DataTemplate();
             dataTemplate.VisualTree = button;
@@ -1326,7 +1326,7 @@ namespace CalraNor.Views.Tables
             DataGridTemplateColumn templateField = new DataGridTemplateColumn
             {
                 Header = header,
-                Width = new DataGridLength((double)fields[cKey].ColumnLength, DataGridLengthUnitType.Star)
+                Width = new DataGridLength(fields[cKey].ColumnLength, DataGridLengthUnitType.Star)
             };
             DataTemplate dataTemplate = new DataTemplate();
             dataTemplate.VisualTree = actions;
@@ -1359,7 +1359,7 @@ namespace CalraNor.Views.Tables
             TextBox textBox = new TextBox
             {
                 Name = name,
-                Width = (double)length,
+                Width = length,
                 Margin = new Thickness(0.0, 0.0, 5.0, 0.0),
                 HorizontalAlignment = HorizontalAlignment.Center,
                 VerticalAlignment = VerticalAlignment.Center
@@ -1380,12 +1380,12 @@ namespace CalraNor.Views.Tables
             PanelCombox panelCombox = new PanelCombox();
             panelCombox.Name = name;
             panelCombox.MinWidth = 80.0;
-            panelCombox.InitComBoBox(list);
+            panelCombox.InitComboBox(list);
             CreateUserControl(name, panelCombox, layer);
             
         }
 
-        public void ResiterLinkClickEvent(String key, MouseButtonEventHandler handler)
+        public void RegisterLinkClickEvent(String key, MouseButtonEventHandler handler)
         {
             // Delete and edit have fixed handlers, so callers cannot attach to them.
             if (key == DELETE_KEY || key == EDIT_KEY)
@@ -1400,7 +1400,7 @@ namespace CalraNor.Views.Tables
             textBlock.AddHandler(FrameworkElement.MouseLeftButtonDownEvent, handler, true);
         }
 
-        public void ResiterButtonClickEvent(String key, RoutedEventHandler handler)
+        public void RegisterButtonClickEvent(String key, RoutedEventHandler handler)
         {
             if (key == DELETE_KEY || key == EDIT_KEY)
                 return;
@@ -1412,7 +1412,7 @@ namespace CalraNor.Views.Tables
             button.AddHandler(Button.ClickEvent, handler);
         }
 
-        public void ResiterImageClickEvent(String key, MouseButtonEventHandler handler)
+        public void RegisterImageClickEvent(String key, MouseButtonEventHandler handler)
         {
             if (key == DELETE_KEY || key == EDIT_KEY)
                 return;

@@ -59,7 +59,7 @@ namespace CalraNor.Views.Widgets
             // without an image.
             try
             {
-                image.Source = (ImageSource)StyleManager.Instance.GetExpanderItemIcon();
+                image.Source = StyleManager.Instance.GetExpanderItemIcon();
             }
             catch (Exception e)
             {

@@ -22,7 +22,7 @@ namespace CalraNor.Views.Widgets
             ComBoxList.SelectionChanged += handler;
         }
 
-        public void InitComBoBox(Dictionary<string, PairInfo> list)
+        public void InitComboBox(Dictionary<string, PairInfo> list)
         {
             // Entries appear in dictionary enumeration order, and the first one is selected.
             ComBoxList.ItemsSource = list.Values;

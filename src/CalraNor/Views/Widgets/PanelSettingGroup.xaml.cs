@@ -52,7 +52,7 @@ namespace CalraNor.Views.Widgets
             {
                 ComBoxList.RegisterSelectedHandler(handler);
             }
-            // SetValue(int) selects by position. InitComBoBox has already chosen index 0, so the
+            // SetValue(int) selects by position. InitComboBox has already chosen index 0, so the
             // handler fires here only when selected is not 0.
             ComBoxList.SetValue(selected);
         }
@@ -68,7 +68,7 @@ namespace CalraNor.Views.Widgets
             {
                 ComboxName.Content = name;
             }
-            ComBoxList.InitComBoBox(this.list);
+            ComBoxList.InitComboBox(this.list);
         }
 
         public void InitData()
@@ -98,7 +98,7 @@ namespace CalraNor.Views.Widgets
         public void Refresh ()
         {
             InitData();
-            ComBoxList.InitComBoBox(list);
+            ComBoxList.InitComboBox(list);
         }
 
         public void SetSelectedValue(string value)
@@ -126,8 +126,7 @@ namespace CalraNor.Views.Widgets
             {
                 return null;
             }
-            string result = ComBoxList.GetValue();
-            return result;
+            return ComBoxList.GetValue();
         }
 
     }

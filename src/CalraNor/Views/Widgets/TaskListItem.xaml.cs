@@ -112,7 +112,7 @@ namespace CalraNor.Views.Widgets
         {
             UserControl page = GetControl();
             string name = ItemName.Name;
-            if (main.ListRight.IsItemExit(name))
+            if (main.ListRight.IsItemExist(name))
             {
                 //已存在窗口，直接切换到该窗口
                 main.LoadNewControlInPanel(page, ItemName.Name, ItemName.Content.ToString(), true, false);

@@ -62,7 +62,7 @@ namespace LorleDex.Views.TableControls.Basics
             // namespace, so this is the same DaoBarcodeSlotsInfo the using directive imports.
             control.Init("扫描", this, TableControls.Basics.Dao.DaoBarcodeSlotsInfo.Instance, fields,25,0,0,false);
             // Same range arguments as the other record tables. Change them together.
-            control.SetDateTimePicket(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
         }
 
         public override UserControl GetUserControl()

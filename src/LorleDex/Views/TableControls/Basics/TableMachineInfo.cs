@@ -45,7 +45,7 @@ namespace LorleDex.Views.TableControls.Basics
             // The DAO is fully qualified because this file imports no Dao namespace.
             control.Init("设备信息", this, TorviTro.Views.TableControls.Basics.Dao.DaoMachineInfo.Instance, fields, 25);
             // Shares the default range arguments of the record tables, so keep them aligned.
-            control.SetDateTimePicket(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
         }
 
         public override UserControl GetUserControl()

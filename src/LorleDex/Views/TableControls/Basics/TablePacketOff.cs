@@ -65,7 +65,7 @@ namespace LorleDex.Views.TableControls.Basics
             control.Init("落格", this, DaoPacketOff.Instance, fields, 25, 0, 0, true);
             // These are the same range arguments the other record tables pass. Change them
             // together so all tables open on the same default range.
-            control.SetDateTimePicket(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
         }
 
         public override UserControl GetUserControl()

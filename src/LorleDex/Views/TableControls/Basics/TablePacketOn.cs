@@ -55,7 +55,7 @@ namespace LorleDex.Views.TableControls.Basics
             control.Init("上件", this, DaoPacketOn.Instance, fields, 25, 0, 0, false);
             // Keep these range arguments identical to the other record tables so their default
             // ranges agree.
-            control.SetDateTimePicket(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
         }
 
         public override UserControl GetUserControl()

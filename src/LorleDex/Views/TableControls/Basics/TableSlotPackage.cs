@@ -55,7 +55,7 @@ namespace LorleDex.Views.TableControls.Basics
             // the tables that pass them explicitly.
             control.Init("集包", this, DaoSlotPackage.Instance, fields, 25);
             // Same range arguments as the other record tables, so change them together.
-            control.SetDateTimePicket(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
         }
 
         public override UserControl GetUserControl()

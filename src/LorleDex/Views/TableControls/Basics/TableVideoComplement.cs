@@ -59,7 +59,7 @@ namespace LorleDex.Views.TableControls.Basics
 
             control = new PanelTable();
             control.Init("补码统计", this, DaoVideoComplement.Instance, fields, 25, 0, 0, false, true);
-            control.SetDateTimePicket(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);   // 设置筛选默认值: 每天开始结束时间
+            control.SetDateTimePicker(-1, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);   // 设置筛选默认值: 每天开始结束时间
         }
 
         /// <summary>

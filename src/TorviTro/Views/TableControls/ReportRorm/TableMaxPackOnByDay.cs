@@ -51,7 +51,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
             control.Init("峰值统计", this, Dao.DaoMaxPackOnByDay.Instance, fields, 25, 0, 0, true, true);
             // Passes -1 as the second argument, like TablePackOnByMonth, while the hourly tables
             // pass 0.
-            control.SetDateTimePicket(0, -1, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(0, -1, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
             // Count chart with 10 as the third argument, the same as TablePackOnByMonth.
             control.CreateChart(SeriesChartType.Line, ChartUtil.ChartDataType.TYPE_COUNT, 10);
         }

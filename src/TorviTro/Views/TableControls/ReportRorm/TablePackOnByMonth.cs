@@ -51,7 +51,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
             // 创建表格控件
             control = new PanelTable();
             control.Init("每日统计", this, Dao.DaoPackOnByMonth.Instance, fields, 25, 0, 0, true, true);
-            control.SetDateTimePicket(0, -1, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(0, -1, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
             // Only this table passes the two trailing arguments, 0 and a single label string.
             control.CreateChart(SeriesChartType.Line, ChartUtil.ChartDataType.TYPE_COUNT, 10, 0, new string[] { "供件台号:合计" });
         }

@@ -95,7 +95,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
             control.Init("供件效率统计", this,Dao.DaoPackOnInfoExtend.Instance, fields, 25, 0, 0, true, true);
             // Passes 0 as the second argument, like TableScanNoInfoReport, while the two daily
             // tables pass -1. No CreateChart call follows, unlike in the other report tables.
-            control.SetDateTimePicket(0, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(0, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
         }
 
 

@@ -80,7 +80,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
             // The range end defaults to 23:59:59, as in the dropped-off report, so the last
             // selected day is counted up to its final second.
             int endHour = 23, endMinute = 59, endSecond = 59;
-            control.SetDateTimePicket(
+            control.SetDateTimePicker(
                     0, 0, 0, 0, 0, 0, 0, 0, 0,
                     endHour, endMinute, endSecond);
         }

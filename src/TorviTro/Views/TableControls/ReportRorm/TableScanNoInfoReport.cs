@@ -59,7 +59,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
             control = new PanelTable();
             control.Init("无信息统计", this, Dao.DaoScanInfo.Instance, fields, 25, 0, 0, true, true);
             // Same picker arguments as the hourly efficiency table.
-            control.SetDateTimePicket(0, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
+            control.SetDateTimePicker(0, 0, 0, 0, 0, 0, 0, 0, 0, 23, 59, 59);
             // Uses TYPE_PERCENT with 1, where the daily tables use TYPE_COUNT with 10.
             control.CreateChart(SeriesChartType.Line, ChartUtil.ChartDataType.TYPE_PERCENT, 1);
         }

@@ -52,7 +52,7 @@ namespace EvviZa
         /// </summary>
         public void Init()
         {
-            ReadConfguration();
+            ReadConfiguration();
             StartWorkThreads();
             InitServerInstances();
             InitServerTimeTickHandler();
@@ -95,7 +95,7 @@ namespace EvviZa
             }     
         }
 
-        private void ReadConfguration()
+        private void ReadConfiguration()
         {
             // The first ReadConfiguration that throws skips the rest and the success row. The
             // error is logged and passed on, so Init starts nothing and the program exits.

@@ -15,7 +15,7 @@ namespace EvviZa.Views.Panels.Controls
     /// </summary>
     public partial class PanelPipeline : UserControl
     {
-        BasePipeline pipline = null;
+        BasePipeline pipeline = null;
         PanelPipelineControl control = null;
 
         public PanelPipeline()
@@ -25,18 +25,18 @@ namespace EvviZa.Views.Panels.Controls
 
         private void BtnOpen_Click(object sender, RoutedEventArgs e)
         {
-            // This handler is only wired in SetPipline, so pipline is set whenever it fires.
-            pipline.DoOpenEvent();
+            // This handler is only wired in SetPipeline, so pipeline is set whenever it fires.
+            pipeline.DoOpenEvent();
         }
 
         /// <summary>
         /// Each call replaces the content with a new PanelPipelineControl, so status items from an
         /// earlier call are dropped.
         /// </summary>
-        public void SetPipline(BasePipeline pipline)
+        public void SetPipeline(BasePipeline pipeline)
         {
-            this.pipline = pipline;
-            GbLine.Header = pipline.GetName() ?? "";
+            this.pipeline = pipeline;
+            GbLine.Header = pipeline.GetName() ?? "";
             control = new PanelPipelineControl();
             control.AddOpenEvent(BtnOpen_Click);
             SpControl.Content = control;
@@ -55,7 +55,7 @@ namespace EvviZa.Views.Panels.Controls
 
         private void AutoResolution()
         {
-            if (pipline == null)
+            if (pipeline == null)
             {
                 return;
             }
@@ -63,12 +63,12 @@ namespace EvviZa.Views.Panels.Controls
         }
 
         /// <summary>
-        /// Call only after SetPipline, since control is created there.
+        /// Call only after SetPipeline, since control is created there.
         /// </summary>
         public void UpdateControlStatus(string name,string ip,string port, bool status)
         {
-            PanelItemStatus statusItems = control.GetStatusItem(name);
-            statusItems.SetItemValue(name, ip, port, status);
+            PanelItemStatus statusItem = control.GetStatusItem(name);
+            statusItem.SetItemValue(name, ip, port, status);
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -83,10 +83,10 @@ namespace EvviZa.Views.Panels.Controls
         /// <summary>
         /// Draws strips of equal width whose heights shrink by width*tan(angle) until they reach
         /// zero, giving a sloped edge. With width 10, height 30 and angle 45, the heights are 30,
-        /// 20, 10. An angle of 0 or a width of 0 never ends the loop. An empty brushs array throws
+        /// 20, 10. An angle of 0 or a width of 0 never ends the loop. An empty brushes array throws
         /// on the modulo.
         /// </summary>
-        public Border CreateTriangleModule(Canvas can,string key,double angle,double width,double height,double left,double top,double rotateAngle,double centerX,double centerY,double originX,double originY,Brush[] brushs, VerticalAlignment va = VerticalAlignment.Bottom)
+        public Border CreateTriangleModule(Canvas can,string key,double angle,double width,double height,double left,double top,double rotateAngle,double centerX,double centerY,double originX,double originY,Brush[] brushes, VerticalAlignment va = VerticalAlignment.Bottom)
         {
             if (Util.IsNull(key)) return null;
 
@@ -114,23 +114,23 @@ namespace EvviZa.Views.Panels.Controls
             border.Child = spMain;
             can.Children.Add(border);
 
-            double resudal = 0.0;
+            double residual = 0.0;
             int index = 0;
             // The tangent is inexact (tan 45° is just under 1), so a remainder of rounding size
             // ends the loop too.
-            for (; height - width * resudal > 1e-9; index++)
+            for (; height - width * residual > 1e-9; index++)
             {
-                DoDrewTetragonum(spMain, width, height - width * resudal,0,0,0,0,0, key + index,"", brushs[index % brushs.Length],va);
-                resudal += System.Math.Tan(System.Math.PI * angle / 180);
+                DoDrawTetragonum(spMain, width, height - width * residual,0,0,0,0,0, key + index,"", brushes[index % brushes.Length],va);
+                residual += System.Math.Tan(System.Math.PI * angle / 180);
             }
 
             return border;
         }
 
         /// <summary>
-        /// Draws childNum equal blocks side by side in a gray frame, cycling through brushs.
+        /// Draws childNum equal blocks side by side in a gray frame, cycling through brushes.
         /// </summary>
-        public Border CreateStraightModule(Canvas can, string key,int childNum,double width,double height,double left, double top, double rotateAngle, double centerX, double centerY, double originX, double originY, Brush[] brushs)
+        public Border CreateStraightModule(Canvas can, string key,int childNum,double width,double height,double left, double top, double rotateAngle, double centerX, double centerY, double originX, double originY, Brush[] brushes)
         {
             if (Util.IsNull(key)) return null;
 
@@ -148,13 +148,13 @@ namespace EvviZa.Views.Panels.Controls
 
             for (int i = 0; i < childNum; i++)
             {
-                DoDrewTetragonum(spMain, width, height, 0, 0, 0, 0, 0, key + i, "", brushs[i % brushs.Length]);
+                DoDrawTetragonum(spMain, width, height, 0, 0, 0, 0, 0, key + i, "", brushes[i % brushes.Length]);
             }
             return border;
         }
 
         /// <param name="angle">弯曲角度</param>
-        public Canvas CreateBendModule(Canvas can, string key, double angle,int childNum, double width, double height, double left,double top,double rotateAngle, double centerX, double centerY, double originX, double originY,Brush[] brushs)
+        public Canvas CreateBendModule(Canvas can, string key, double angle,int childNum, double width, double height, double left,double top,double rotateAngle, double centerX, double centerY, double originX, double originY,Brush[] brushes)
         {
             if (Util.IsNull(key)) return null;
 
@@ -165,35 +165,35 @@ namespace EvviZa.Views.Panels.Controls
             newCan.RenderTransform = new RotateTransform(rotateAngle, centerX, centerY);
             can.Children.Add(newCan);
 
-            double xResudal = 0.0f;
-            double yResudal = 0.0f;
+            double xResidual = 0.0f;
+            double yResidual = 0.0f;
 
             double perAngle = angle / childNum;
             double tempAngle = 0;
 
-            double xTempResudal = 0;
-            double yTempResudal = 0;
+            double xTempResidual = 0;
+            double yTempResidual = 0;
 
             for (int i = 0; i < childNum+1; i++)
             {
                 tempAngle = i * perAngle;
                 // The centre (0, height) is the block's bottom-left corner. Blocks are placed by
                 // Margin because a Canvas child with no Canvas.Left/Top sits at 0,0.
-                DoDrewTetragonum(newCan, width, height, width * xResudal, width * yResudal, tempAngle, 0, height,key+i, "", brushs[i % brushs.Length]);
+                DoDrawTetragonum(newCan, width, height, width * xResidual, width * yResidual, tempAngle, 0, height,key+i, "", brushes[i % brushes.Length]);
                 //这里的y坐标是反的，所以y的投影用sin(90-perangle)
-                xTempResudal = width * xResudal;
-                yTempResudal = width * yResudal;
+                xTempResidual = width * xResidual;
+                yTempResidual = width * yResidual;
 
-                xResudal += System.Math.Sin(System.Math.PI * (90-i * perAngle) / 180);
+                xResidual += System.Math.Sin(System.Math.PI * (90-i * perAngle) / 180);
 
                 //这里的y坐标是反的，所以y的投影用sin(perangle)
-                yResudal += System.Math.Sin(System.Math.PI * (i * perAngle) / 180);
+                yResidual += System.Math.Sin(System.Math.PI * (i * perAngle) / 180);
             }
 
             // For angle 90 and childNum 2: per step 45, blocks at x offsets 0, w, 1.707w. Both
             // sums end at 1.707, so Width and Height are 1.707w + h.
-            newCan.Width = width * xResudal + height * System.Math.Sin(System.Math.PI * (childNum * perAngle) / 180);
-            newCan.Height = width * yResudal + height;
+            newCan.Width = width * xResidual + height * System.Math.Sin(System.Math.PI * (childNum * perAngle) / 180);
+            newCan.Height = width * yResidual + height;
             return newCan;
         }
 
@@ -201,7 +201,7 @@ namespace EvviZa.Views.Panels.Controls
         /// Each block is registered as "number"+name in the panel's name scope so it can be looked
         /// up later.
         /// </summary>
-        public TextBlock DoDrewTetragonum(Panel panel, double width, double height, double left, double top, double angle,double centerX,double centerY,string name, string text, Brush brush,VerticalAlignment va = VerticalAlignment.Bottom)
+        public TextBlock DoDrawTetragonum(Panel panel, double width, double height, double left, double top, double angle,double centerX,double centerY,string name, string text, Brush brush,VerticalAlignment va = VerticalAlignment.Bottom)
         {
             TextBlock textBlock = new TextBlock();
             textBlock.Margin = new Thickness(left, top, 0, 0);
@@ -219,8 +219,8 @@ namespace EvviZa.Views.Panels.Controls
 
             // RegisterName throws on a name already in the scope, so an earlier block with this
             // name is unregistered first and the newer one wins.
-            TextBlock mlCache = panel.FindName(textBlock.Name) as TextBlock;
-            if (mlCache != null)
+            TextBlock existing = panel.FindName(textBlock.Name) as TextBlock;
+            if (existing != null)
             {
                 panel.UnregisterName(textBlock.Name);
             }

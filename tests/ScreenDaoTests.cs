@@ -259,12 +259,12 @@ namespace LorleDex.Tests
             ScreenCalls.AssertRow(table, "date", Today, "num", 2);
         }
 
-        // 间隔统计: the screen's interval box calls setInternal; the count is the number of buckets.
+        // 间隔统计: the screen's interval box calls setInterval; the count is the number of buckets.
         [Fact]
         public void ThruputCountsParcelsPerIntervalInTheDateRange()
         {
             SeedPacketOn();
-            DaoThruputGeneral.Instance.setInternal("30");
+            DaoThruputGeneral.Instance.setInterval("30");
             DaoBase dao = DaoThruputGeneral.Instance;
             DataTable table = ScreenCalls.Query(dao, ScreenCalls.Maps(dao, ScreenCalls.Begin, ScreenCalls.EndNextDay), out int count);
             Assert.Equal(4, count);
@@ -279,7 +279,7 @@ namespace LorleDex.Tests
         public void ThruputCountsParcelsPerDayWithTheWholeDayInterval()
         {
             SeedPacketOn();
-            DaoThruputGeneral.Instance.setInternal("1440");
+            DaoThruputGeneral.Instance.setInterval("1440");
             DaoBase dao = DaoThruputGeneral.Instance;
             DataTable table = ScreenCalls.Query(dao, ScreenCalls.Maps(dao, ScreenCalls.Begin, ScreenCalls.EndNextDay), out int count);
             Assert.Equal(2, count);
@@ -291,7 +291,7 @@ namespace LorleDex.Tests
         public void ThruputNarrowsToThePlatform()
         {
             SeedPacketOn();
-            DaoThruputGeneral.Instance.setInternal("30");
+            DaoThruputGeneral.Instance.setInterval("30");
             DaoBase dao = DaoThruputGeneral.Instance;
             DataTable table = ScreenCalls.Query(dao, ScreenCalls.Maps(dao, ScreenCalls.Begin, ScreenCalls.EndNextDay, "platId", "2"), out int count);
             Assert.Equal(2, count);
@@ -304,7 +304,7 @@ namespace LorleDex.Tests
         {
             // Unlike the other reports there is no fall-back to today: 刷新 buckets the whole table.
             SeedPacketOn();
-            DaoThruputGeneral.Instance.setInternal("30");
+            DaoThruputGeneral.Instance.setInterval("30");
             DataTable table = ScreenCalls.Query(DaoThruputGeneral.Instance, null, out int count);
             Assert.Equal(7, count);
             Assert.Equal(7, table.Rows.Count);

@@ -33,7 +33,7 @@ namespace LorleDex.Business
         public Dictionary<int, string> dictionaryInfeedExcepCode = new Dictionary<int, string>();
 
         private string tb_name = "tb_exception_code";
-        private string fileds = "exceptionCode,exceptionReason";
+        private string fields = "exceptionCode,exceptionReason";
 
         private string tb_name_infeed = "tb_infeed_fail_code";
 
@@ -58,7 +58,7 @@ namespace LorleDex.Business
             daoPara.count = 100;
             // The same column list is used for the infeed table, so both tables need exceptionCode
             // and exceptionReason.
-            daoPara.fields = fileds;
+            daoPara.fields = fields;
             daoPara.tableName = tb_name;
 
             PageDataBean bean = dbhelper.GetLimitData(daoPara);

@@ -18,7 +18,7 @@ namespace LorleDex.Views
         /// with, so a group's key must match between its CreateItem call and every lookup that
         /// hangs children on it.
         /// </summary>
-        public static string MENU_GLOBLE = "Globle";
+        public static string MENU_GLOBAL = "Globle";
 
         public static string MENU_REPORT = "Report";
 
@@ -28,7 +28,7 @@ namespace LorleDex.Views
 
         public static string MENU_REPORT_EXCEPTION = "ReportException";
 
-        public static string MENU_REPORT_THROUPUT = "ReportThrouput";
+        public static string MENU_REPORT_THROUGHPUT = "ReportThrouput";
 
         public static string MENU_CONFIG = "Config";
 
@@ -74,7 +74,7 @@ namespace LorleDex.Views
             // exist before InitMenu, because InitMenu looks each one up by key as a parent.
             InitStartMenu();
             // 初始化全局查询
-            CreateItem(SorterMenuManager.MENU_GLOBLE, "分拣记录");
+            CreateItem(SorterMenuManager.MENU_GLOBAL, "分拣记录");
             // 初始化统计报表
             CreateItem(SorterMenuManager.MENU_COUNT, "数据统计");
             //初始化收容管理
@@ -111,11 +111,11 @@ namespace LorleDex.Views
         {
             // Reading each Instance constructs that table on first use, and its constructor runs
             // Init. Building the menu therefore builds every listed table.
-            CreateItem(TableBarcodeSlotsInfo.Instance, TableBarcodeSlotsInfo.PANEL_NAME, "扫描记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBLE), true);
-            CreateItem(TablePacketOn.Instance, TablePacketOn.PANEL_NAME, "上件记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBLE), true);
-            CreateItem(TableSlotPackage.Instance, TableSlotPackage.PANEL_NAME, "锁格记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBLE), true);
-            CreateItem(TableVideoComplement.Instance, "VideoComplement", "补码记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBLE), true);
-            CreateItem(TablePacketOff.Instance, TablePacketOff.PANEL_NAME, "落格记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBLE), true);
+            CreateItem(TableBarcodeSlotsInfo.Instance, TableBarcodeSlotsInfo.PANEL_NAME, "扫描记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBAL), true);
+            CreateItem(TablePacketOn.Instance, TablePacketOn.PANEL_NAME, "上件记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBAL), true);
+            CreateItem(TableSlotPackage.Instance, TableSlotPackage.PANEL_NAME, "锁格记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBAL), true);
+            CreateItem(TableVideoComplement.Instance, "VideoComplement", "补码记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBAL), true);
+            CreateItem(TablePacketOff.Instance, TablePacketOff.PANEL_NAME, "落格记录", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_GLOBAL), true);
             CreateItem(TableTrashSlotsInfo.Instance, TableTrashSlotsInfo.PANEL_NAME, "收容设置", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_TRASH), true);
 
             CreateItem(TablePackOnByPlatReport.Instance, "TablePackOnByPlatReport", "供件效率（1周）", "PacketOff.png", GetMenuItem(SorterMenuManager.MENU_COUNT), true);

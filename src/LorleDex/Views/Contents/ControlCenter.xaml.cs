@@ -98,12 +98,9 @@ namespace LorleDex.Views.Contents
         {
             InitializeComponent();
             delUpdateTextBox = new DelUpdateTextBox(UpdateTextBox);
-            string path = pathGray;
-            bitmapGray = new BitmapImage(new Uri(path));
-            path = pathGreen;
-            bitmapGreen = new BitmapImage(new Uri(path));
-            path = pathRed;
-            bitmapRed = new BitmapImage(new Uri(path));
+            bitmapGray = new BitmapImage(new Uri(pathGray));
+            bitmapGreen = new BitmapImage(new Uri(pathGreen));
+            bitmapRed = new BitmapImage(new Uri(pathRed));
             delPBoxShow = new DelPBoxShow(PBoxShow);
             StartStatus.Stretch = Stretch.None;
             PBoxShow(StartStatus, "red");
@@ -120,9 +117,9 @@ namespace LorleDex.Views.Contents
             {
                 string recvData = e.Message;
                 var jsonObj = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(recvData);
-                JToken serverName = jsonObj["ServiceName"];
-                if (serverName == null) { return; }
-                switch (serverName.ToString())
+                JToken serviceName = jsonObj["ServiceName"];
+                if (serviceName == null) { return; }
+                switch (serviceName.ToString())
                 {
                     case "MonitorDeviceStatus":
                         HandleUpdateStatus(jsonObj);

@@ -165,7 +165,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
                     }
                     handleScanTable(dtScanInfo);
                     DataTable dtRes = new DataTable();
-                    getMergData(dtRes);
+                    getMergeData(dtRes);
                     // The DAO keeps the same table that the grid shows.
                     DaoErrorReport.Instance.Data = dtRes;
 
@@ -297,7 +297,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
                 string[] strArrayPath=strSortPlanNamePath.Split(',');
                 for (int i = 0; i < strArrayPath.Length; i++)
                 {
-                    string strPath = strArrayPath[i].ToString();
+                    string strPath = strArrayPath[i];
                     strPath = strPath.Substring(strPath.LastIndexOf('\\') + 1);
                     // The system name is the second '_' part of the file name. For example,
                     // plan_North_2.xlsx gives North. Names with fewer than three parts are
@@ -333,7 +333,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
         /// 整理结果数据
         /// </summary>
         /// <param name="dtRes"></param>
-        private void getMergData(DataTable dtRes)
+        private void getMergeData(DataTable dtRes)
         {
             try
             {
@@ -421,7 +421,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
                         drRes["序号"] = index.ToString();
                         // Every row carries the same comma-joined system names taken from all the
                         // imported plan files.
-                        drRes["子系统名称"] = sortPlanName.ToString();
+                        drRes["子系统名称"] = sortPlanName;
                         drRes["运单号"] = bean.barcode;
                         drRes["供件台号"] = bean.platID;
                         drRes["小车号"] = bean.carID;
@@ -464,20 +464,20 @@ namespace TorviTro.Views.TableControls.ReportRorm
                     return bRes;
                 }
                 //1110|1111|1112|1113|1114 　1113|1114
-                System.Collections.ArrayList ar1 = new System.Collections.ArrayList();
-                foreach (string str1 in strArrayFirst)
+                System.Collections.ArrayList arListFirst = new System.Collections.ArrayList();
+                foreach (string str in strArrayFirst)
                 {
-                    ar1.Add(str1);
+                    arListFirst.Add(str);
                 }
-                System.Collections.ArrayList ar2 = new System.Collections.ArrayList();
+                System.Collections.ArrayList arListSecond = new System.Collections.ArrayList();
                 foreach (string str in strArraySecond)
                 {
-                    ar2.Add(str);
+                    arListSecond.Add(str);
                 }
                 int sameCount = 0;//相同字符数
-                foreach (string str in ar2)
+                foreach (string str in arListSecond)
                 {
-                    if (ar1.Contains(str))
+                    if (arListFirst.Contains(str))
                     {
                         sameCount++;
 
@@ -1038,7 +1038,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
                         dtMin = dateTime;
                     }
                 }
-                TimeSpan spand = dtMax - dtMin;
+                TimeSpan span = dtMax - dtMin;
             }
             catch (Exception ex)
             {

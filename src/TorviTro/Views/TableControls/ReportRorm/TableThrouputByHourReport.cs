@@ -98,7 +98,7 @@ namespace TorviTro.Views.TableControls.ReportRorm
                 if (box.SelectedValue.ToString().Length > 0)
                 {
 
-                    DaoThruputGeneral.Instance.setInternal(box.SelectedValue.ToString());
+                    DaoThruputGeneral.Instance.setInterval(box.SelectedValue.ToString());
                 }
 
             }

@@ -32,15 +32,13 @@ namespace LorleDex.Views.TableControls.Reports.Dao
         /// </summary>
         public override string[] GetKeywordsColumn()
         {
-            string[] keywordsColumn = null;
-            return keywordsColumn;
+            return null;
         }
 
 
         public override string[] GetOrderColumn()
         {
-            string[] keywordsColumn = null;
-            return keywordsColumn;
+            return null;
         }
 
         /// <summary>

@@ -22,12 +22,12 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         public const String COLUMN_LOCKSLOT_OVERTIME = "锁格超时收容";
         public const String COLUMN_NOSLOT_TRASH = "无格口收容";
         public const String COLUMN_NOSORTPLAN = "无分拣方案";
-        public const String COLUMN_NORMAL_CODE = "无有效三段码";
+        public const String COLUMN_NOVALID_CODE = "无有效三段码";
         public const String COLUMN_VIDEO_DROPPEDSLOT = "有效补码落格";
         public const String COLUMN_VIDEO_NOSORTPLAN = "有效补码无方案收容";
         public const String COLUMN_VIDEO_OVERTIME = "补码超时收容";
         public const String COLUMN_VIDEO_ERROR = "输入补码错误收容";
-        public const String COLUMN_MAX_TUENNUMBER = "最大再循环2圈";
+        public const String COLUMN_MAX_TURNNUMBER = "最大再循环2圈";
 
         private static DaoPackOffInfo instance;
 
@@ -181,10 +181,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             var tail = " GROUP BY platId WITH ROLLUP ) AS packetOnCount";
             var query = $"SELECT count(1) FROM  ( SELECT count(1) FROM {DATABASE_TABLE_NAME}{condition}{tail}";
            
-            var count = DaoDBHelper.QueryByScalar(query);
-
-           
-            return count;
+            return DaoDBHelper.QueryByScalar(query);
         }
 
         public override String[] GetDateColumn()

@@ -92,20 +92,20 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             if(beginDateTime == null || endDateTime == null)
             {
                 limitMonth = DateTime.Now.ToString("yyyy-MM");
-                string endDate = DateTime.Now.ToString("yyyy-MM-dd");
-                beginDateTime = endDate + " 00:00:00";
-                endDateTime = endDate + " 23:59:59";
+                string today = DateTime.Now.ToString("yyyy-MM-dd");
+                beginDateTime = today + " 00:00:00";
+                endDateTime = today + " 23:59:59";
             }
 
             // LEFT(recordDate, 10) keeps the yyyy-MM-dd part, giving one row per day. The aliases
             // date and num must match COLUMN_TIME_MONTH and COLUMN_TOTAL, which the chart axes
             // read.
-            string where = "  SELECT LEFT(recordDate, 10) as date, COUNT(* ) as num FROM  " + DATABASE_TABLE_NAME + " ";
-            where += " WHERE recordDate>= '"+ EscapeSql(beginDateTime) + "' AND recordDate<='"+ EscapeSql(endDateTime) + "'" + " ";
-            where += "GROUP BY LEFT(recordDate, 10)";
+            string sql = "  SELECT LEFT(recordDate, 10) as date, COUNT(* ) as num FROM  " + DATABASE_TABLE_NAME + " ";
+            sql += " WHERE recordDate>= '"+ EscapeSql(beginDateTime) + "' AND recordDate<='"+ EscapeSql(endDateTime) + "'" + " ";
+            sql += "GROUP BY LEFT(recordDate, 10)";
 
            
-            DataTable dataTable = DaoDBHelper.QueryBySql(where);
+            DataTable dataTable = DaoDBHelper.QueryBySql(sql);
             if (dataTable == null) return null;
             // The page count is the number of day rows. The whole result is attached, so pageSize
             // does not shorten the query.
@@ -132,10 +132,10 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             // inclusive, so records at exactly those times count.
             if (beginDateTime == null || endDateTime == null)
             {
-                string endDate = DateTime.Now.ToString("yyyy-MM-dd");
+                string today = DateTime.Now.ToString("yyyy-MM-dd");
 
-                beginDateTime = endDate + " 00:00:00";
-                endDateTime = endDate + " 23:59:59";
+                beginDateTime = today + " 00:00:00";
+                endDateTime = today + " 23:59:59";
             }
 
             // Rows with platId '0' are never counted.
@@ -156,9 +156,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
             string sql = "SELECT count(1) FROM " + " ( SELECT count(1) FROM " +  DATABASE_TABLE_NAME + where  +  rollupStr;
 
-            int inutTotal = DaoDBHelper.QueryByScalar(sql);
-
-            return inutTotal;
+            return DaoDBHelper.QueryByScalar(sql);
         }
 
         public override string GetTableName()

@@ -83,8 +83,8 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             {
                 // When maps is given, it must contain the recordDate key holding a DateBean.
                 // Otherwise the indexer or the cast throws.
-                ParamBean recordDateRang = maps[COLUMN_RECORD_DATE];
-                DateBean recordDates = (DateBean)recordDateRang.Value;
+                ParamBean recordDateRange = maps[COLUMN_RECORD_DATE];
+                DateBean recordDates = (DateBean)recordDateRange.Value;
                 beginDate = recordDates.BeginDate;
                 endDate = recordDates.EndDate;
             }
@@ -118,9 +118,9 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             String fields = " IFNULL(platId,'合计') AS platId, sum((CASE HOUR(recordDate) WHEN '0'  THEN efficiencyNum ELSE 0  END)) AS 0点,sum((CASE HOUR(recordDate) WHEN '1'  THEN efficiencyNum ELSE 0  END)) AS 1点,sum((CASE HOUR(recordDate) WHEN '2'  THEN efficiencyNum ELSE 0  END)) AS 2点,sum((CASE HOUR(recordDate) WHEN '3'  THEN efficiencyNum ELSE 0  END)) AS 3点,sum((CASE HOUR(recordDate) WHEN '4'  THEN efficiencyNum ELSE 0  END)) AS 4点,sum((CASE HOUR(recordDate) WHEN '5'  THEN efficiencyNum ELSE 0  END)) AS 5点,sum((CASE HOUR(recordDate) WHEN '6'  THEN efficiencyNum ELSE 0  END)) AS 6点,sum((CASE HOUR(recordDate) WHEN '7'  THEN efficiencyNum ELSE 0  END)) AS 7点,sum((CASE HOUR(recordDate) WHEN '8'  THEN efficiencyNum ELSE 0  END)) AS 8点,sum((CASE HOUR(recordDate) WHEN '9'  THEN efficiencyNum ELSE 0  END)) AS 9点,sum((CASE HOUR(recordDate) WHEN '10'  THEN efficiencyNum ELSE 0  END)) AS 10点,sum((CASE HOUR(recordDate) WHEN '11'  THEN efficiencyNum ELSE 0  END)) AS 11点,sum((CASE HOUR(recordDate) WHEN '12'  THEN efficiencyNum ELSE 0  END)) AS 12点,sum((CASE HOUR(recordDate) WHEN '13'  THEN efficiencyNum ELSE 0  END)) AS 13点,sum((CASE HOUR(recordDate) WHEN '14'  THEN efficiencyNum ELSE 0  END)) AS 14点,sum((CASE HOUR(recordDate) WHEN '15'  THEN efficiencyNum ELSE 0  END)) AS 15点,sum((CASE HOUR(recordDate) WHEN '16'  THEN efficiencyNum ELSE 0  END)) AS 16点,sum((CASE HOUR(recordDate) WHEN '17'  THEN efficiencyNum ELSE 0  END)) AS 17点,sum((CASE HOUR(recordDate) WHEN '18'  THEN efficiencyNum ELSE 0  END)) AS 18点,sum((CASE HOUR(recordDate) WHEN '19'  THEN efficiencyNum ELSE 0  END)) AS 19点,sum((CASE HOUR(recordDate) WHEN '20'  THEN efficiencyNum ELSE 0  END)) AS 20点,sum((CASE HOUR(recordDate) WHEN '21'  THEN efficiencyNum ELSE 0  END)) AS 21点,sum((CASE HOUR(recordDate) WHEN '22'  THEN efficiencyNum ELSE 0  END)) AS 22点,sum((CASE HOUR(recordDate) WHEN '23'  THEN efficiencyNum ELSE 0  END)) AS 23点, SUM(efficiencyNum) AS 总计 ";
 
             // WITH ROLLUP adds a row whose platId is NULL. IFNULL above renames it to 合计.
-            String where = "GROUP BY platId WITH ROLLUP ";
+            String sqlGroup = "GROUP BY platId WITH ROLLUP ";
 
-            String sql = "SELECT " + fields + " FROM " + DATABASE_TABLE_NAME + sqlDate + where;
+            String sql = "SELECT " + fields + " FROM " + DATABASE_TABLE_NAME + sqlDate + sqlGroup;
 
             DataTable dataTable = DaoDBHelper.QueryBySql(sql);
             if (dataTable == null)
@@ -146,8 +146,8 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             String endDate = null;
             if (maps != null)
             {
-                ParamBean recordDateRang = maps[COLUMN_RECORD_DATE];
-                DateBean recordDates = (DateBean)recordDateRang.Value;
+                ParamBean recordDateRange = maps[COLUMN_RECORD_DATE];
+                DateBean recordDates = (DateBean)recordDateRange.Value;
                 beginDate = recordDates.BeginDate;
                 endDate = recordDates.EndDate;
             }
@@ -171,13 +171,11 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             }
 
             // MySQL requires an alias on a derived table, so packetOnCount must stay.
-            String where = " GROUP BY platId WITH ROLLUP ) AS packetOnCount";
+            String sqlGroup = " GROUP BY platId WITH ROLLUP ) AS packetOnCount";
 
-            String sql = "SELECT count(1) FROM  ( SELECT count(1) FROM " + DATABASE_TABLE_NAME + sqlDate + where;
+            String sql = "SELECT count(1) FROM  ( SELECT count(1) FROM " + DATABASE_TABLE_NAME + sqlDate + sqlGroup;
 
-            int count = DaoDBHelper.QueryByScalar(sql);
-
-            return count;
+            return DaoDBHelper.QueryByScalar(sql);
         }
 
         public override String GetTableName()

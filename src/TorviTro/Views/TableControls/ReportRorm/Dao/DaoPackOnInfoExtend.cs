@@ -133,7 +133,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             // 总计 equals the sum of the hour columns. For example, a platform with 3 records at 8
             // and 2 at 9 gets 8点 = 3, 9点 = 2 and 总计 = 5, and the 合计 row adds these across
             // platforms.
-            String sql0 = " IFNULL(platId,'合计') AS platId, "+
+            String sqlFields = " IFNULL(platId,'合计') AS platId, "+
                 "sum((CASE HOUR(recordDate) WHEN '0'  THEN 1 ELSE 0  END)) AS " + COLUMN_HOUR0 + "," +
                 "sum((CASE HOUR(recordDate) WHEN '1'  THEN 1 ELSE 0  END)) AS " + COLUMN_HOUR1 + "," +
                 "sum((CASE HOUR(recordDate) WHEN '2'  THEN 1 ELSE 0  END)) AS " + COLUMN_HOUR2 + "," +
@@ -162,9 +162,9 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
             // Removing ROLLUP drops the 合计 row. The count in GetCountByCondition would then no
             // longer match the rows returned here.
-            string sql1 = "GROUP BY platId WITH ROLLUP ";
+            string sqlGroup = "GROUP BY platId WITH ROLLUP ";
 
-            string sql = "SELECT " + sql0 + " FROM " + DATABASE_TABLE_NAME+ sqlWhere+ sql1;
+            string sql = "SELECT " + sqlFields + " FROM " + DATABASE_TABLE_NAME+ sqlWhere+ sqlGroup;
 
             DataTable tableQuery = DaoDBHelper.QueryBySql(sql);
             if (tableQuery == null)

@@ -110,14 +110,14 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
             // (NULL <> '0' is not true). A slotsFlag other than 0 or 1 counts only in 总计. For
             // example, 10 rows with 7 flagged 0, 2 flagged 1 and 1 flagged 2 give 总计 10, 有信息件 7
             // and 无信息件 2.
-            string sql0 = "  IFNULL(platId, '合计') AS platId, count(" + COLUMN_PLAT_ID + ") as " + COLUMN_TOTAL +
+            string sqlFields = "  IFNULL(platId, '合计') AS platId, count(" + COLUMN_PLAT_ID + ") as " + COLUMN_TOTAL +
             ",sum(case when " + COLUMN_SLOTFLAG + " =0 then 1 else 0 end) as " + COLUMN_SLOTFLAG_0 +
             ",sum(case when " + COLUMN_SLOTFLAG + " = 1  then 1 else 0 end) as " + COLUMN_SLOTFLAG_1;
 
             // ROLLUP adds the NULL-platId total row that IFNULL labels 合计.
-            string sql1 = "GROUP BY platId WITH ROLLUP ";
+            string sqlGroup = "GROUP BY platId WITH ROLLUP ";
 
-            string sql = "SELECT " + sql0 + " FROM " + DATABASE_TABLE_NAME+ sqlWhere+ sql1;
+            string sql = "SELECT " + sqlFields + " FROM " + DATABASE_TABLE_NAME+ sqlWhere+ sqlGroup;
 
             DataTable tableQuery = DaoDBHelper.QueryBySql(sql);
             if (tableQuery == null)

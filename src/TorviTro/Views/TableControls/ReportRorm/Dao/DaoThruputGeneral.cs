@@ -11,7 +11,7 @@ using System.Windows;
 namespace TorviTro.Views.TableControls.ReportRorm.Dao
 {
     /// <summary>
-    /// Throughput report that counts tt_zenlalin_packet_on records per time bucket of m_strInternal
+    /// Throughput report that counts tt_zenlalin_packet_on records per time bucket of m_strInterval
     /// minutes, or per calendar day when the interval is 1440.
     /// </summary>
     public class DaoThruputGeneral : DaoBase
@@ -25,11 +25,11 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         private String m_strGroup = null;
 
         // 统计内容的间隔时间(1|3|5|10|15|20|30|45|60|1440)之一
-        private String m_strInternal = "3";
+        private String m_strInterval = "3";
 
         private static DaoThruputGeneral instance = null;
         /// <summary>
-        /// Single shared instance, so the interval set through setInternal applies to every caller.
+        /// Single shared instance, so the interval set through setInterval applies to every caller.
         /// </summary>
         public static DaoThruputGeneral Instance
         {
@@ -56,13 +56,13 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         public override PageDataBean GetPageData(int pageSize, int currentPage, int count, Dictionary<string, ParamBean> maps, String keywords, string[] ignoreKeys, string group = null, string having = null, bool isOrderDesc = false)
         {
             String fields = "";
-            if (m_strInternal != "1440")
+            if (m_strInterval != "1440")
             {
                 // Minutes are floored to a multiple of the interval. With 15, 10:47 gives
                 // floor(47/15)*15 = 45, which yields "…10:45:00". With 60, every minute falls into
                 // bucket 0, giving one bucket per hour. With 45, each hour has buckets 0 and 45.
                 // The minute is not zero-padded, so 10:05 with interval 10 gives "…10:0:00".
-                fields = "concat(date_format(recordDate,'%Y-%m-%d %H:'),floor(date_format(recordDate,'%i')/" + m_strInternal + ")*" + m_strInternal + ",':00') as tpkey,count(barcode) as total";
+                fields = "concat(date_format(recordDate,'%Y-%m-%d %H:'),floor(date_format(recordDate,'%i')/" + m_strInterval + ")*" + m_strInterval + ",':00') as tpkey,count(barcode) as total";
             }
             else
             {
@@ -98,7 +98,7 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         /// </summary>
         private PageDataBean getFormatTimePageData(PageDataBean pageData)
         {
-            PageDataBean rePageDateBean = pageData;
+            PageDataBean rePageDataBean = pageData;
             //处理修改时间显示内容
             if (pageData == null || pageData.QueryDataTable == null || pageData.QueryDataTable.Rows.Count == 0)
             {
@@ -118,28 +118,28 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
                     row[COLUMN_TPKEY_DATE] = mapTimeValue;
                 }
 
-                rePageDateBean.QueryDataTable = dataDataTableBean;
+                rePageDataBean.QueryDataTable = dataDataTableBean;
             }
             catch (Exception ee)
             {
             }
 
-            return rePageDateBean;
+            return rePageDataBean;
         }
 
         /// <summary>
         /// Returns the total of the first bucket on page one only, not a sum over all buckets. Any
         /// failure, including an empty table, yields 0.
         /// </summary>
-        private int getSatticCount(int pageSize, int currentPage, int count, Dictionary<string, ParamBean> maps, String keyword, string[] ignoreKeys)
+        private int getStatisticCount(int pageSize, int currentPage, int count, Dictionary<string, ParamBean> maps, String keyword, string[] ignoreKeys)
         {
             int actualCount = 0;
             try
             {
                 String fields = "";
-                if (m_strInternal != "1440")
+                if (m_strInterval != "1440")
                 {
-                    fields = "concat(date_format(recordDate,'%Y-%m-%d %H:'),floor(date_format(recordDate,'%i')/" + m_strInternal + ")*" + m_strInternal + ",':00') as tpkey,count(barcode) as total";
+                    fields = "concat(date_format(recordDate,'%Y-%m-%d %H:'),floor(date_format(recordDate,'%i')/" + m_strInterval + ")*" + m_strInterval + ",':00') as tpkey,count(barcode) as total";
                 }
                 else
                 {
@@ -189,9 +189,9 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         public override int GetCountByCondition(Dictionary<string, ParamBean> maps, String keyword, String condition, string[] ignoreKeys)
         {
             String fields = "";
-            if (m_strInternal != "1440")
+            if (m_strInterval != "1440")
             {
-                fields = "concat(date_format(recordDate,'%Y-%m-%d %H:'),floor(date_format(recordDate,'%i')/" + m_strInternal + ")*" + m_strInternal + ",':00') as tpkey,count(barcode) as total";
+                fields = "concat(date_format(recordDate,'%Y-%m-%d %H:'),floor(date_format(recordDate,'%i')/" + m_strInterval + ")*" + m_strInterval + ",':00') as tpkey,count(barcode) as total";
             }
             else
             {
@@ -243,12 +243,12 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         /// unchanged. Parsing normalizes the text, so "05" becomes "5", and only digits and a sign
         /// can reach the SQL text.
         /// </summary>
-        public void setInternal(String strInternal)
+        public void setInterval(String strInterval)
         {
-            int parsedInternal;
-            if (int.TryParse(strInternal, out parsedInternal))
+            int parsedInterval;
+            if (int.TryParse(strInterval, out parsedInterval))
             {
-                m_strInternal = parsedInternal.ToString();
+                m_strInterval = parsedInterval.ToString();
             }
         }
 

@@ -148,10 +148,6 @@ namespace CalraNor.Database
          */
         public int BatchAddData(string tableName, List<Dictionary<string, ParamBean>> list, int batchSize = 500, int commitSize = 1000)
         {
-            int result = 0;
-
-
-
             List<String> sqls = new List<String>();
 
             if (list != null && list.Count != 0)
@@ -160,11 +156,9 @@ namespace CalraNor.Database
                 Dictionary<string, ParamBean> maps;
 
                 String columns = "";
-                int count = 0;
                 foreach (string column in list[0].Keys)
                 {
                     columns = columns + column + ",";
-                    count += 1;
                 }
                 columns = columns.TrimEnd(',');
 
@@ -214,8 +208,7 @@ namespace CalraNor.Database
                 }
             }
 
-            result = this.ExecuteUpdateTrans(sqls, commitSize);
-            return result;
+            return this.ExecuteUpdateTrans(sqls, commitSize);
 
         }
 

@@ -165,8 +165,6 @@ namespace CalraNor.NetClient
 
         public void OnChannelActive(IChannel channel)
         {
-            string id = channel.Id.AsLongText();
-
             var channelIdMessage = channel.Id.AsShortText();
 
             // The channel used for sending is stored here, not taken from CreateClient's return
@@ -185,8 +183,6 @@ namespace CalraNor.NetClient
 
         public void OnChannelInactive(IChannel channel)
         {
-            string id = channel.Id.AsLongText();
-
             var channelIdMessage = channel.Id.AsShortText();
 
             // ClientChannel is left set; IsConnected turns false, and the next tick reconnects

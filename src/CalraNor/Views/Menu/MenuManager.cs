@@ -128,9 +128,7 @@ namespace CalraNor.Views.Menu
                 WindowManager.Instance.AddControl(table.GetPanelName(), table.GetUserControl());
             }
 
-            MenuItem item = DoCreateItem(name, header, iconPath, parent, isClick, isControlItem, isAddExpander);
-
-            return item;
+            return DoCreateItem(name, header, iconPath, parent, isClick, isControlItem, isAddExpander);
         }
 
         public MenuItem CreateItem(UserControl control, String name, String header, String iconPath, MenuItem parent, Boolean isClick, Boolean isControlItem = true, Boolean isAddExpander = true)
@@ -140,9 +138,7 @@ namespace CalraNor.Views.Menu
                 WindowManager.Instance.AddControl(name, control);
             }
 
-            MenuItem item = DoCreateItem(name, header, iconPath, parent, isClick, isControlItem, isAddExpander);
-
-            return item;
+            return DoCreateItem(name, header, iconPath, parent, isClick, isControlItem, isAddExpander);
         }
 
         public static String MENU_ABOUT = "About";
@@ -250,7 +246,7 @@ namespace CalraNor.Views.Menu
             {
                 TextBlock tbk = sender as TextBlock;
                 String selectItemName = tbk.Name;
-                String header = tbk.Text.ToString();
+                String header = tbk.Text;
                 HandleControlItemClick(selectItemName, header);
             }
             catch (Exception ex)

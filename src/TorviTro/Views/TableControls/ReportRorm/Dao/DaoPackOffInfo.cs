@@ -60,8 +60,8 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
         {
             // Builds one row per platform plus a total row. Pagination is not applied in the
             // query; the whole result goes into the bean.
-            var fromDate = (string)null;
-            var toDate = (string)null;
+            string fromDate = null;
+            string toDate = null;
             var condition = "";
             var column = "";
             string groupColumn; //要group的列
@@ -142,8 +142,8 @@ namespace TorviTro.Views.TableControls.ReportRorm.Dao
 
         public override int GetCountByCondition(Dictionary<string, ParamBean> maps, string keywords, string condition, string[] ignoreKeys)
         {
-            var fromDate = (string)null;
-            var toDate = (string)null;
+            string fromDate = null;
+            string toDate = null;
 
             if (maps != null)
             {

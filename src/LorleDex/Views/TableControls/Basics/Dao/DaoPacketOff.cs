@@ -17,19 +17,13 @@ namespace LorleDex.Views.TableControls.Basics.Dao
         public const string COLUMN_DESTINATION_CODE = "destinationCode";
         public const string COLUMN_DROPPED_SLOT = "droppedSlot";
         public const string COLUMN_OBR_NUMBER = "obrNumber";
-        /// <summary>
-        /// The constant name is spelled differently, but the column it names is turnNumber.
-        /// </summary>
-        public const string COLUMN_TURN_NUMER = "turnNumber";
+        public const string COLUMN_TURN_NUMBER = "turnNumber";
         public const string COLUMN_PLC_ID = "plcId";
         public const string COLUMN_DROPPED_TIME_STAMP = "droppedTimeStamp";
         public const string COLUMN_DROPPED_ERROR_CODE = "droppedErrorCode";
         public const string COLUMN_PLC_DEFLECTION = "plcDeflection"; 
         public const string COLUMN_BIND_UUID = "bindUUID";
-        /// <summary>
-        /// The column this constant names is interceptFlag, not a column called upload flag.
-        /// </summary>
-        public const string COLUMN_UPLOAD_FLAG = "interceptFlag";
+        public const string COLUMN_INTERCEPT_FLAG = "interceptFlag";
         public const string COLUMN_RECORD_DATE = "recordDate";
         public const string COLUMN_LOGICSLOT = "logicSlot";
         public const string COLUMN_SLOT_SOURCE = "slotSource";
